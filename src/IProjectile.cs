@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public abstract class IProjectile : MonoBehaviour
+{
+    protected IProjectile()
+    {
+    }
+
+    /// <summary>
+    /// Subclasses create their projectile from the skill payload.
+    /// </summary>
+    public abstract void SpawnProjectile(SkillPayload payload);
+}

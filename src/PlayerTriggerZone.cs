@@ -1,0 +1,39 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+
+/// <summary>
+/// Fires OnReachedGoalWeight once when a PlayerController is found inside the box, then stops
+/// checking.
+/// </summary>
+public class PlayerTriggerZone : MonoBehaviour {
+
+    private static float CheckTime = 0.1f;
+
+    public UnityEvent OnReachedGoalWeight;
+    public LayerMask ObjectMask;
+
+    private BoxCollider Box;
+
+    // Start is called before the first frame update
+    void Start() {
+        this.Box = this.GetComponent<BoxCollider>();
+        this.InvokeRepeating("CheckWeight", CheckTime, CheckTime);
+    }
+
+    public void CheckWeight() {
+
+        // Box.size is passed where OverlapBox takes half extents, so the tested box is twice the
+        // collider's size.
+        var HitColliders = Physics.OverlapBox(this.transform.position + this.Box.center, this.Box.size, this.transform.rotation, this.ObjectMask);
+        foreach(var Col in HitColliders) {
+            var Pieces = Col.GetComponent<PlayerController>();
+            if(Pieces != null) {
+                OnReachedGoalWeight.Invoke();
+                // Cancelling the repeat makes the event one-shot for this component's lifetime.
+                this.CancelInvoke("CheckWeight");
+                return;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Only one instance is allowed on any GameObject.
+/// </summary>
+[DisallowMultipleComponent]
+public class SteamManager : MonoBehaviour
+{
+}
