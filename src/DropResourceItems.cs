@@ -1,5 +1,4 @@
 using UnityEngine;
-using DungeonScouters;
 using Sirenix.OdinInspector;
 
 [CreateAssetMenu(menuName = "SDS/AI/Drop Items")]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameJolt.UI;
 using GameJolt;
 using GameJolt.API.Objects;
 using GameJolt.API;

@@ -3,7 +3,6 @@ using Sirenix.OdinInspector;
 
 
 using DunGen;
-using DunGen.Graph;
 using UnityEngine.Events;
 
 public class ItemSpawnPoint : MonoBehaviour

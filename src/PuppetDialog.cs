@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 /// <summary>
 /// Panel for the single selected puppet, showing its name, health, items and effects.

@@ -42,3 +42,60 @@ public class LeveledSoul : ISoul
         return selected.ConcretizeSoul(level);
     }
 }
+
+/// <summary>
+/// A concrete soul: everything PuppetManager.SpawnFromSoul needs to build a puppet. The name is
+/// Name, or a random one from Namepool when RandomName is set.
+/// </summary>
+[CreateAssetMenu(menuName = "SDS/Souls/Soul")]
+public class Soul : ISoul
+{
+    [TitleGroup("Soul")]
+    public string Name;
+    [TitleGroup("Soul")]
+    public bool RandomName;
+    [TitleGroup("Soul")]
+    [ShowIf("RandomName", true)]
+    public SoulNamepool Namepool;
+    [TitleGroup("Soul")]
+    public Puppet Body;
+    [TitleGroup("Soul")]
+    public int Level;
+
+    [TitleGroup("Stats")]
+    public float Life;
+    [TitleGroup("Stats")]
+    public Elements DamageResistance;
+    [TitleGroup("Stats")]
+    public Elements DamageBonus;
+
+    [TitleGroup("Movement")]
+    public float Speed;
+    [TitleGroup("Movement")]
+    public float AngularSpeed;
+    [TitleGroup("Movement")]
+    public float Acceleration;
+
+    [TitleGroup("Loadout")]
+    public IItem[] Items;
+    [TitleGroup("Loadout")]
+    public IAIBehaviour[] Behaviours;
+    [TitleGroup("Loadout")]
+    public ISkill[] Skills;
+
+    /// <summary>
+    /// A concrete soul is already what it stands for, whatever the level.
+    /// </summary>
+    public override Soul ConcretizeSoul(int level = int.MaxValue, bool AllowLevelsBelow = false)
+    {
+        return this;
+    }
+
+    /// <summary>
+    /// A runtime copy that can be changed without touching this asset; whoever makes it destroys it.
+    /// </summary>
+    public Soul Clone()
+    {
+        return Instantiate(this);
+    }
+}

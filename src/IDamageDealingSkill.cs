@@ -1,0 +1,66 @@
+using UnityEngine;
+
+/// <summary>
+/// Hits a living enemy target with Damage, raised by the caster's DamageBonus.
+/// </summary>
+[CreateAssetMenu(menuName = "SDS/Skills/Damage")]
+public class IDamageDealingSkill : ISkill
+{
+    public Elements Damage;
+
+    public override bool IsValidTarget(SkillPayload payload)
+    {
+        return payload.Target && payload.Target.Health.Alive && payload.Caster.OwningPlayer.IsEnemy(payload.Target.OwningPlayer);
+    }
+
+    public override void StartSkillEffect(SkillPayload payload)
+    {
+        ApplySkillEffect(payload);
+    }
+
+    /// <summary>
+    /// The target may have died since the cast began; then nothing happens.
+    /// </summary>
+    public override void ApplySkillEffect(SkillPayload payload)
+    {
+        if (!payload.Target || !payload.Target.Health.Alive)
+        {
+            return;
+        }
+
+        AttachHitArt(payload);
+
+        payload.Target.Health.DealDamage(new DamagePayload
+        {
+            Damage = Damage.ApplyBonusDamage(payload.Caster.DamageBonus),
+            Source = payload.Caster
+        });
+    }
+
+    /// <summary>
+    /// Damage per second when cast as often as the cooldown allows; a skill without cooldown counts
+    /// as one hit per second.
+    /// </summary>
+    public Elements CalculateDPS()
+    {
+        if (CooldownTime <= 0f)
+        {
+            return Damage;
+        }
+
+        return Damage / CooldownTime;
+    }
+
+    protected override string ReplaceDescriptionPlaceholders(string s)
+    {
+        s = base.ReplaceDescriptionPlaceholders(s);
+        s = s.Replace("$Damage", Damage.ToColorString());
+        return s;
+    }
+
+    protected override void GUIDrawDescritionHelp()
+    {
+        base.GUIDrawDescritionHelp();
+        GUILayout.Label("$Damage - Damage");
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The in-game menu of a level.
+/// </summary>
+public class IngameMenu : MonoBehaviour
+{
+}

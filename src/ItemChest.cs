@@ -1,0 +1,56 @@
+using UnityEngine;
+
+/// <summary>
+/// A chest lying in the level with one item in it. It shows the item's chest model, and a puppet
+/// that picks it up takes the item; then the chest goes.
+/// </summary>
+public class ItemChest : MonoBehaviour
+{
+    public delegate void ItemChestDelegate(ItemChest chest, Puppet puppet);
+    public event ItemChestDelegate OnPickedUp;
+
+    public IItem ContainingItem;
+
+    /// <summary>
+    /// Whether the item may be taken without the player choosing it (off for the chests that only
+    /// show found items).
+    /// </summary>
+    public bool CanAutoLoot;
+
+    void Start()
+    {
+        if (ContainingItem)
+        {
+            GameObject model = ContainingItem.ItemChestModel();
+            if (model)
+            {
+                Instantiate(model, transform);
+            }
+        }
+    }
+
+    public void PickupItem(Puppet puppet)
+    {
+        puppet.AddItem(ContainingItem);
+
+        if (OnPickedUp != null)
+        {
+            OnPickedUp(this, puppet);
+        }
+
+        Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// The chest on this object or on one of its parents, or null.
+    /// </summary>
+    public static ItemChest ToItemChest(GameObject g)
+    {
+        if (!g)
+        {
+            return null;
+        }
+
+        return g.transform.GetComponentInParent<ItemChest>();
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Events of the map that EventManager broadcasts. Nothing raises one yet.
+/// </summary>
+public enum MapEvents
+{
+}

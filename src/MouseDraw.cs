@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Sits on the player's cursor and records the path it takes between StartDrawning and
+/// StopDrawing. The shape is judged on the ground plane (x and z); height is ignored.
+/// </summary>
+public class MouseDraw : MonoBehaviour
+{
+    /// <summary>
+    /// Fewer recorded points than this count as no gesture at all.
+    /// </summary>
+    const int MinimumPoints = 8;
+
+    List<Vector3> Points = new List<Vector3>();
+    bool Drawing;
+
+    /// <summary>
+    /// Starts a new path at the cursor's current position.
+    /// </summary>
+    public void StartDrawning()
+    {
+        Points.Clear();
+        Points.Add(transform.position);
+        Drawing = true;
+    }
+
+    /// <summary>
+    /// Stops recording. The path is kept until the next StartDrawning.
+    /// </summary>
+    public void StopDrawing()
+    {
+        Drawing = false;
+    }
+
+    void Update()
+    {
+        if (Drawing)
+        {
+            // A cursor standing still adds no point.
+            Vector3 position = transform.position;
+            if ((position - Points[Points.Count - 1]).magnitude > 0f)
+            {
+                Points.Add(position);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The centre of the recorded path, or the cursor's position when nothing was drawn.
+    /// </summary>
+    public Vector3 MiddlePoint()
+    {
+        if (Points.Count == 0)
+        {
+            return transform.position;
+        }
+        return Centroid(0);
+    }
+
+    /// <summary>
+    /// From 0 to 1, how closely the last loop of the path is one closed circle. Only the last
+    /// 360 degrees drawn count, so circling on keeps the value up. It multiplies three parts:
+    /// roundness (1 minus the mean deviation of the distances to the centre, relative to the mean
+    /// radius), coverage (the angle swept around the centre, out of 360 degrees) and closure (1
+    /// minus how far the loop's end lands from its first stroke, relative to its diameter). A
+    /// path too short gives 0.
+    /// </summary>
+    public float CircleGestureSimilarity()
+    {
+        if (Points.Count < MinimumPoints)
+        {
+            return 0f;
+        }
+
+        // The loop is found around the centre of the whole path, then measured around its own.
+        int start = LastLoopStart(Centroid(0));
+        if (Points.Count - start < MinimumPoints)
+        {
+            return 0f;
+        }
+        Vector3 centre = Centroid(start);
+
+        float meanRadius = 0f;
+        for (int i = start; i < Points.Count; i++)
+        {
+            meanRadius += FlatDistance(Points[i], centre);
+        }
+        meanRadius /= Points.Count - start;
+        if (meanRadius <= 0f)
+        {
+            return 0f;
+        }
+
+        float deviation = 0f;
+        for (int i = start; i < Points.Count; i++)
+        {
+            deviation += Mathf.Abs(FlatDistance(Points[i], centre) - meanRadius);
+        }
+        deviation /= Points.Count - start;
+
+        float roundness = Mathf.Clamp(1f - deviation / meanRadius, 0f, 1f);
+        float coverage = Mathf.Clamp(Mathf.Abs(SweptAngle(centre, start, Points.Count - 1)) / 360f, 0f, 1f);
+        float gap = FlatDistanceToSegment(Points[Points.Count - 1], Points[start], Points[start + 1]) / (2f * meanRadius);
+        float closure = Mathf.Clamp(1f - gap, 0f, 1f);
+
+        return roundness * coverage * closure;
+    }
+
+    /// <summary>
+    /// Walks back from the last point until a full turn around centre is swept and returns where
+    /// that turn starts, or 0 when the whole path turns less.
+    /// </summary>
+    int LastLoopStart(Vector3 centre)
+    {
+        float swept = 0f;
+        for (int i = Points.Count - 1; i > 0; i--)
+        {
+            swept += AngleStep(centre, Points[i - 1], Points[i]);
+            if (Mathf.Abs(swept) >= 360f)
+            {
+                return i - 1;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Signed degrees swept around centre from point first to point last.
+    /// </summary>
+    float SweptAngle(Vector3 centre, int first, int last)
+    {
+        float swept = 0f;
+        for (int i = first + 1; i <= last; i++)
+        {
+            swept += AngleStep(centre, Points[i - 1], Points[i]);
+        }
+        return swept;
+    }
+
+    /// <summary>
+    /// Signed degrees, within -180 to 180, turned around centre going from a to b.
+    /// </summary>
+    static float AngleStep(Vector3 centre, Vector3 a, Vector3 b)
+    {
+        float from = Mathf.Atan2(a.z - centre.z, a.x - centre.x) * Mathf.Rad2Deg;
+        float to = Mathf.Atan2(b.z - centre.z, b.x - centre.x) * Mathf.Rad2Deg;
+        float step = to - from;
+        if (step > 180f)
+        {
+            step -= 360f;
+        }
+        else if (step < -180f)
+        {
+            step += 360f;
+        }
+        return step;
+    }
+
+    static float FlatDistance(Vector3 a, Vector3 b)
+    {
+        Vector3 difference = a - b;
+        difference.y = 0f;
+        return difference.magnitude;
+    }
+
+    /// <summary>
+    /// Distance on the ground plane from point to the segment from a to b.
+    /// </summary>
+    static float FlatDistanceToSegment(Vector3 point, Vector3 a, Vector3 b)
+    {
+        Vector3 segment = b - a;
+        segment.y = 0f;
+        Vector3 toPoint = point - a;
+        toPoint.y = 0f;
+        float lengthSquared = Vector3.Dot(segment, segment);
+        float t = lengthSquared > 0f ? Mathf.Clamp(Vector3.Dot(toPoint, segment) / lengthSquared, 0f, 1f) : 0f;
+        return FlatDistance(point, a + segment * t);
+    }
+
+    Vector3 Centroid(int start)
+    {
+        Vector3 sum = Vector3.zero;
+        for (int i = start; i < Points.Count; i++)
+        {
+            sum = sum + Points[i];
+        }
+        return sum / (Points.Count - start);
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Every scenario of the game and the ones unlocked from the start.
+/// </summary>
+[CreateAssetMenu(menuName = "Skeletal Dance Party/Scenarios/Scenario Manager Data")]
+public class ScenarioManagerData : ScriptableObject
+{
+    public Scenario[] Scenarios;
+    public Scenario[] StartUnlockedScenarios;
+
+    /// <summary>
+    /// Returns the scenario with that ScenarioID, or null when none has it.
+    /// </summary>
+    public Scenario GetScenario(int id)
+    {
+        foreach (Scenario scenario in Scenarios)
+        {
+            if (scenario && scenario.ScenarioID == id)
+            {
+                return scenario;
+            }
+        }
+        return null;
+    }
+}

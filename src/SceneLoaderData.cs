@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// The scenes the SceneLoader keeps loaded and the loading screen it shows meanwhile.
+/// </summary>
+[CreateAssetMenu(menuName = "Skeletal Dance Party/Scenes/Scene Loader Data")]
+public class SceneLoaderData : ScriptableObject
+{
+    /// <summary>
+    /// Prefab carrying a LoadingScreen.
+    /// </summary>
+    public GameObject LoadingScreenUI;
+
+    /// <summary>
+    /// Scene loaded once, additively, and never unloaded.
+    /// </summary>
+    public string AlwaysLoaded;
+
+    /// <summary>
+    /// Scenes loaded before every map; the first replaces whatever was open.
+    /// </summary>
+    public string[] MainScenes;
+}

@@ -1,0 +1,67 @@
+// Stand-in for Unity's UnityEngine.Vector2 (not the real engine): a 2D vector with real maths.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float x, float y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+
+        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+
+        /// <summary>The vector shortened to maxLength if it is longer.</summary>
+        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
+        {
+            float m = vector.magnitude;
+            if (m > maxLength && m > 0f)
+            {
+                return vector * (maxLength / m);
+            }
+            return vector;
+        }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b)
+        {
+            return new Vector2(a.x + b.x, a.y + b.y);
+        }
+
+        public static Vector2 operator -(Vector2 a, Vector2 b)
+        {
+            return new Vector2(a.x - b.x, a.y - b.y);
+        }
+
+        public static Vector2 operator *(Vector2 a, float d)
+        {
+            return new Vector2(a.x * d, a.y * d);
+        }
+
+        public static Vector2 operator /(Vector2 a, float d)
+        {
+            return new Vector2(a.x / d, a.y / d);
+        }
+
+        public static implicit operator Vector2(Vector3 v)
+        {
+            return new Vector2(v.x, v.y);
+        }
+
+        public static implicit operator Vector3(Vector2 v)
+        {
+            return new Vector3(v.x, v.y, 0f);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+        }
+    }
+}
