@@ -15,9 +15,12 @@ public abstract class World : IDisposable
         Host.Reset();
     }
 
+    /// <summary>Fails the test when the game threw inside the loop, where the host only logs it.</summary>
     public void Dispose()
     {
+        var thrown = Host.Exceptions.ToArray();
         Host.Reset();
+        Assert.Empty(thrown);
     }
 
     /// <summary>An object whose components get Awake and OnEnable only at Activate, as a loaded scene's do.</summary>

@@ -31,6 +31,7 @@ namespace UnityEngine
         // an exception thrown by a message, invoke or coroutine: logged, as Unity does, and the frame goes on
         internal static void HostLogException(Exception e)
         {
+            Host.Exceptions.Add(e);
             Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + Environment.NewLine + e.StackTrace);
         }
 

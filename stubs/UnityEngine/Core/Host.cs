@@ -19,6 +19,9 @@ namespace UnityEngine
         // time comparisons forgive float rounding of summed frame times
         private const double TimeEpsilon = 1e-5;
 
+        /// <summary>Every exception that a message, invoke, coroutine or scene build threw since the last Reset.</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
+
         /// <summary>Raised at the very end of every Step.</summary>
         public static event Action FrameEnded;
 
@@ -131,6 +134,7 @@ namespace UnityEngine
             Time.hostUnscaledDeltaTime = 0f;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
+            Exceptions.Clear();
             if (Resetting != null)
             {
                 Resetting();
