@@ -32,7 +32,7 @@ namespace UnityEngine
         /// <summary>The curve's value at time; 0 for a curve without keys.</summary>
         public float Evaluate(float time)
         {
-            if (m_Keys.Length == 0)
+            if (m_Keys == null || m_Keys.Length == 0)
             {
                 return 0f;
             }
