@@ -16,7 +16,7 @@ public class Rssurect : ISkill
     }
     public override bool IsValidTarget(SkillPayload payload)
     {
-        return !payload.Target.Health.Alive;
+        return payload.Target && !payload.Target.Health.Alive;
     }
     /// <summary>
     /// Only a dead target with a health component is revived, at full MaxHealth; hit art is
