@@ -14,8 +14,7 @@ public class ApplyEffectItem : IItem {
     /// Each use adds a new effect instance to the puppet.
     /// </summary>
     public override void AttachToPuppet(Puppet Puppet) {
-        EffectInstance effect = new EffectInstance(Effect, Puppet);
-        Puppet.AddEffect(effect);
+        Effect.AttachToPuppet(Puppet, Puppet);
     }
 
     public override string GetDescription() {

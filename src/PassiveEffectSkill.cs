@@ -39,7 +39,7 @@ public class PassiveEffectSkill : ISkill
 
     public override void AddedToPuppet(Puppet puppet)
     {
-        puppet.AddEffect(new EffectInstance(PassiveEffect, puppet));
+        PassiveEffect.AttachToPuppet(puppet, puppet);
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public class PassiveEffectSkill : ISkill
         {
             if ((UnityEngine.Object)item.Effect == (UnityEngine.Object)this.PassiveEffect && (UnityEngine.Object)item.Caster == (UnityEngine.Object)puppet)
             {
-                puppet.RemoveEffect(item);
+                PassiveEffect.RemoteFromPuppet(puppet, item);
                 return;
             }
         }
