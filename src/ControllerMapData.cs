@@ -2,17 +2,16 @@ using UnityEngine;
 using Rewired;
 
 /// <summary>
-/// The keybind maps of the game: one for mouse and keyboard, one for joysticks.
+/// The keybind map of the game, used for every controller.
 /// </summary>
 [CreateAssetMenu(menuName = "Skeletal Dance Party/Input/Controller Map Data")]
 public class ControllerMapData : ScriptableObject
 {
     public IControllerMap KeyboardMap;
-    public IControllerMap JoystickMap;
 
     /// <summary>
-    /// Hands keybind on to the map of the controllers: the joystick map when a joystick is among
-    /// them, the keyboard map otherwise.
+    /// Hands keybind on to the map, which shows the binding of the first of the controllers that
+    /// has one.
     /// </summary>
     public void SetKeybindImage(KeybindImage keybind, Player player, Controller[] controllers)
     {
@@ -22,18 +21,6 @@ public class ControllerMapData : ScriptableObject
         {
             controllers = new Controller[0];
         }
-        MapFor(controllers).SetKeybindImage(keybind, controllers, player);
-    }
-
-    IControllerMap MapFor(Controller[] controllers)
-    {
-        foreach (Controller controller in controllers)
-        {
-            if (controller.type == ControllerType.Joystick)
-            {
-                return JoystickMap;
-            }
-        }
-        return KeyboardMap;
+        KeyboardMap.SetKeybindImage(keybind, controllers, player);
     }
 }
