@@ -47,7 +47,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void LevelExit(){
-		if (State == GameState.Playing)
+		if (State == GameState.Playing && OnLevelExit != null)
 			OnLevelExit();
 	}
 
@@ -56,7 +56,8 @@ public class GameManager : MonoBehaviour {
 			throw new System.Exception("Lost when game state not in playing!");
 		}
 		State = GameState.Lost;
-		OnLevelLost();
+		if(OnLevelLost != null)
+			OnLevelLost();
 
 	}
 
