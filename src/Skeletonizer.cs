@@ -45,6 +45,8 @@ public class Skeletonizer : MonoBehaviour
 
 	public void FixedUpdate()
 	{
+		CheckBodies();
+		CheckBones();
 	}
 
 	public void CheckBodies()
