@@ -20,6 +20,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
+        [SerializeField]
         private Keyframe[] m_Keys;
 
         /// <summary>A curve through the keys (in any order; a new curve without keys evaluates to 0).</summary>
