@@ -274,6 +274,11 @@ public class PlayerController : MonoBehaviour
 
     public void CommandPuppets()
     {
+        if (InputPlayer.GetButtonDown("Gather minions"))
+        {
+            PuppetCommander.AddPuppet(ClosestMinion(PuppetCommander.SelectedControllers));
+        }
+
         if (InputPlayer.GetButtonDown("Choose minion"))
         {
             PuppetCommander.NextPuppet();
