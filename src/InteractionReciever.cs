@@ -49,7 +49,7 @@ public class InteractionReciever : SerializedMonoBehaviour
 
     public void OnDestroy()
     {
-        Destroy(null);
+        Destroyed(null);
     }
     private void TargetedBySkill(SkillPayload payload)
     {
