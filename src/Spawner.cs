@@ -37,7 +37,7 @@ public class Spawner : MonoBehaviour
 
 	public void SpawnPuppet()
 	{
-		if( SpawnedUnits.Count <= MaxSpawnedUnits )
+		if( SpawnedUnits.Count < MaxSpawnedUnits )
 		{
 			// Level is passed to the soul, which decides how to use it.
 			Puppet puppet = PuppetManager.Instance.SpawnFromSoul( SpawnSoul.ConcretizeSoul( Level ), SpawnFaction, SpawnLocation.position, SpawnLocation.rotation );
