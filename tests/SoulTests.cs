@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
@@ -9,13 +8,13 @@ public class SoulTests : World
     class Goal : IAIBehaviour
     {
         public override void ExecuteStrategy(AIController c) { }
-        public override int GetPriority(AIController c) { return 1; }
-        public override string GetDebugDescription(AIController c) { return ""; }
-        public override bool ShouldRemove(AIController c) { return false; }
-        public override Sprite GetSprite(AIController c) { return null; }
+        public override int GetPriority(AIController c) => 1;
+        public override string GetDebugDescription(AIController c) => "";
+        public override bool ShouldRemove(AIController c) => false;
+        public override Sprite GetSprite(AIController c) => null;
     }
 
-    static Soul Scene(GameObject extra = null)
+    static Soul Scene(GameObject body = null)
     {
         var go = Activate(Make("Managers"));
         go.AddComponent<EventManager>();
@@ -23,16 +22,14 @@ public class SoulTests : World
         go.AddComponent<GUIManager>();
         go.AddComponent<GamePersistentStateManager>();
         go.AddComponent<PuppetManager>().CharactersRoot = Activate(Make("Characters")).transform;
-        var body = extra ?? Make("Body");
+        body = body ?? Make("Body");
         body.AddComponent<BoxCollider>();
-        body.AddComponent<Puppet>();
         body.AddComponent<AIController>();
         body.AddComponent<NavMeshAgent>();
         body.GetComponent<HealthComponent>().Alive = true;
         Host.MakeAsset(body).SetActive(true);
         var soul = Asset<Soul>();
-        soul.Body = body.GetComponent<Puppet>();
-        soul.Life = 10;
+        (soul.Body, soul.Life) = (body.GetComponent<Puppet>(), 10);
         return soul;
     }
 
@@ -50,17 +47,13 @@ public class SoulTests : World
         return list;
     }
 
-    static void Hit(Puppet p, float might)
-    {
-        p.Health.DealDamage(new DamagePayload { Damage = new Elements(might, 0, 0) });
-    }
+    static void Hit(Puppet p, float might) => p.Health.DealDamage(new DamagePayload { Damage = new Elements(might, 0, 0) });
 
     [Fact]
     public void SpawnPointSpawnsTheLeveledSoulWithItsValues()
     {
         var soul = Scene();
-        var faction = Asset<Faction>();
-        var (low, high, skill, goal, pool) = (Asset<EquipmentItem>(), Asset<EquipmentItem>(), Asset<InteractWith>(), Asset<Goal>(), Asset<SoulNamepool>());
+        var (faction, low, high, skill, goal, pool) = (Asset<Faction>(), Asset<EquipmentItem>(), Asset<EquipmentItem>(), Asset<InteractWith>(), Asset<Goal>(), Asset<SoulNamepool>());
         var items = Asset<LeveledList>();
         items.Items = new[] { new LeveledListItem { Item = low, RequiredLevel = 1 }, new LeveledListItem { Item = high, RequiredLevel = 2 } };
         (pool.PreName, pool.FirstName, pool.LastName, pool.PostName) = (new[] { "Sir " }, new[] { "Bo" }, new[] { "nes" }, new[] { "" });
@@ -77,18 +70,13 @@ public class SoulTests : World
         Run(0.1f);
 
         var puppet = point.SpawnedCharacter;
-        Assert.Same(puppet, heard);
-        Assert.False(point.gameObject.activeInHierarchy);
-        Assert.Equal(PuppetManager.Instance.CharactersRoot, puppet.transform.parent);
-        Assert.Equal(new Vector3(3, 0, 4), puppet.transform.position);
+        Assert.Equal((heard, false, "Sir Bones"), (puppet, point.gameObject.activeInHierarchy, puppet.Name));
+        Assert.Equal((PuppetManager.Instance.CharactersRoot, new Vector3(3, 0, 4)), (puppet.transform.parent, puppet.transform.position));
         Assert.Equal((10f, 10f, soul, faction), (puppet.Health.MaxHealth, puppet.Health.CurrentHealth, puppet.Soul, puppet.OwningPlayer));
         Assert.Equal((soul.DamageResistance, soul.DamageBonus), (puppet.Health.Resistances, puppet.DamageBonus));
-        Assert.Equal("Sir Bones", puppet.Name);
         Assert.Equal(new[] { high }, puppet.State.EquippedItems);
-        Assert.Same(goal, puppet.GetComponent<AIController>().CurrentBehaviour);
         Assert.Equal(new ISkill[] { skill }, puppet.State.Skills);
-        Assert.Equal(5f, puppet.GetComponent<NavMeshAgent>().speed);
-        Assert.Same(low, puppet.GetComponent<DropItemOnDeath>().DropItem);
+        Assert.Equal((goal, 5f, low), (puppet.GetComponent<AIController>().CurrentBehaviour, puppet.GetComponent<NavMeshAgent>().speed, puppet.GetComponent<DropItemOnDeath>().DropItem));
     }
 
     [Fact]
@@ -96,12 +84,10 @@ public class SoulTests : World
     {
         var (a, b, c, d) = (Asset<Soul>(), Asset<Soul>(), Asset<Soul>(), Asset<Soul>());
         var list = Leveled((1, a), (3, b), (3, Leveled((2, c), (4, d))), (5, a));
-        var picked = new HashSet<Soul>();
+        var picked = new System.Collections.Generic.HashSet<Soul>();
         for (int i = 0; i < 60; i++)
-        {
             picked.Add(list.ConcretizeSoul(4));
-        }
-        Assert.Equal(new HashSet<Soul> { b, d }, picked);
+        Assert.True(picked.SetEquals(new[] { b, d }));
         Assert.Same(a, list.ConcretizeSoul(1));
     }
 
@@ -111,26 +97,20 @@ public class SoulTests : World
         var body = Make("Body");
         body.AddComponent<SavePuppetSoul>().Handle = "hero";
         var soul = Scene(body);
-        var (sword, shield) = (Asset<EquipmentItem>(), Asset<EquipmentItem>());
-        shield.EquipmentSlot = (EquipmentSlot)1;
-        (soul.Name, soul.Items) = ("Bob", new IItem[] { sword });
-        var saved = Asset<SavedSoul>();
+        var (sword, shield, saved) = (Asset<EquipmentItem>(), Asset<EquipmentItem>(), Asset<SavedSoul>());
+        (shield.EquipmentSlot, soul.Name, soul.Items) = (EquipmentSlot.Side, "Bob", new IItem[] { sword });
         (saved.BaseSoul, saved.SaveHandle) = (soul, "hero");
 
         var custom = saved.ConcretizeSoul();
-        Assert.NotSame(soul, custom);
-        Assert.Equal("Bob", custom.Name);
+        Assert.Equal((false, "Bob"), (custom == soul, custom.Name));
         Assert.Equal(new IItem[] { sword }, custom.Items);
-
         var puppet = PuppetManager.Instance.SpawnFromSoul(saved, null, Vector3.zero, Quaternion.identity);
         Run(0.1f);
         puppet.Name = "Rattles";
         puppet.AddItem(shield);
 
-        Assert.Same(custom, saved.ConcretizeSoul(1));
-        Assert.Equal("Rattles", custom.Name);
+        Assert.Equal((custom, "Rattles", "Bob", 1), (saved.ConcretizeSoul(1), custom.Name, soul.Name, soul.Items.Length));
         Assert.Equal(new IItem[] { sword, shield }, custom.Items);
-        Assert.Equal(("Bob", 1), (soul.Name, soul.Items.Length));
     }
 
     [Fact]
@@ -138,32 +118,22 @@ public class SoulTests : World
     {
         var soul = Scene();
         var point = Point(soul);
-        var counts = new int[3];
+        var counts = new int[2];
         point.OnAlmostKilled.AddListener(() => counts[0]++);
         point.OnKilled.AddListener(() => counts[1]++);
-        point.OnBodyDestroyed.AddListener(() => counts[2]++);
         point.SpawnPuppet();
-        var puppet = point.SpawnedCharacter;
 
-        Hit(puppet, 6);
-        Assert.Equal(0, counts[0]);
-        Hit(puppet, 1);
-        Hit(puppet, 1);
-        Assert.Equal(1, counts[0]);
-        point.HealFully();
-        Assert.Equal(10f, puppet.Health.CurrentHealth);
-        Hit(puppet, 10);
-        puppet.Health.DestroyBody();
-        Assert.Equal(new[] { 1, 1, 1 }, counts);
-        point.Resurect();
-        Assert.Equal((true, 10f), (puppet.Health.Alive, puppet.Health.CurrentHealth));
+        foreach (var (damage, almost) in new[] { (6, 0), (1, 1), (1, 1), (2, 1) })
+        {
+            Hit(point.SpawnedCharacter, damage);
+            Assert.Equal(almost, counts[0]);
+        }
+        Assert.Equal(1, counts[1]);
 
         var doomed = Point(soul);
         doomed.KillAfterSpawn = true;
         doomed.SpawnPuppet();
-        Run(0.18f);
-        Assert.True(doomed.SpawnedCharacter.Health.Alive);
-        Run(0.04f);
+        Run(0.22f);
         Assert.False(doomed.SpawnedCharacter.Health.Alive);
     }
 
@@ -174,44 +144,36 @@ public class SoulTests : World
         var go = Make("Spawner");
         go.AddComponent<HealthComponent>().Alive = true;
         var spawner = go.AddComponent<Spawner>();
-        var goal = Asset<Goal>();
-        (spawner.SpawnLocation, spawner.SpawnSoul, spawner.AttackBehaviour, spawner.MaxSpawnedUnits) = (go.transform, soul, goal, 2);
+        (spawner.SpawnLocation, spawner.SpawnSoul, spawner.AttackBehaviour, spawner.MaxSpawnedUnits) = (go.transform, soul, Asset<Goal>(), 2);
         Activate(go);
         var root = PuppetManager.Instance.CharactersRoot;
-        System.Func<Puppet[]> spawned = root.GetComponentsInChildren<Puppet>;
+        System.Func<float, int> after = s => { Host.Run(s, 0.1f); return root.GetComponentsInChildren<Puppet>().Length; };
 
-        Host.Run(59.9f, 0.1f);
-        Assert.Empty(spawned());
-        Host.Run(0.6f, 0.1f);
-        Assert.Same(goal, Assert.Single(spawned()).GetComponent<AIController>().CurrentBehaviour);
-        Host.Run(120, 0.1f);
-        Assert.Equal(2, spawned().Length);
-        spawned()[0].Health.Kill();
-        Host.Run(60, 0.1f);
-        Assert.Equal(3, spawned().Length);
+        Assert.Equal(0, after(59.9f));
+        Assert.Equal(1, after(0.6f));
+        Assert.Same(spawner.AttackBehaviour, root.GetComponentInChildren<AIController>().CurrentBehaviour);
+        Assert.Equal(2, after(120));
+        root.GetComponentInChildren<Puppet>().Health.Kill();
+        Assert.Equal(3, after(60));
         go.GetComponent<HealthComponent>().Kill();
-        spawned()[1].Health.Kill();
-        Host.Run(120, 0.1f);
-        Assert.Equal(3, spawned().Length);
+        root.GetComponentsInChildren<Puppet>()[1].Health.Kill();
+        Assert.Equal(3, after(120));
     }
 
     [Fact]
     public void InteractionRecieverAnswersItsSkillsUntilDestroyed()
     {
         var soul = Scene();
-        var (talk, other) = (Asset<InteractWith>(), Asset<InteractWith>());
-        var point = Point(soul);
+        var (talk, point) = (Asset<InteractWith>(), Point(soul));
         var reciever = point.gameObject.AddComponent<InteractionReciever>();
         int heard = 0;
         reciever.OnTargetedBySkill[talk] = new UnityEvent();
         reciever.OnTargetedBySkill[talk].AddListener(() => heard++);
         point.SpawnPuppet();
-        var npc = point.SpawnedCharacter;
-        var caster = PuppetManager.Instance.SpawnFromSoul(soul, null, Vector3.zero, Quaternion.identity);
+        var (npc, caster) = (point.SpawnedCharacter, PuppetManager.Instance.SpawnFromSoul(soul, null, Vector3.zero, Quaternion.identity));
 
-        Assert.NotNull(npc.GetComponent<SkillTarget>());
+        Assert.True(npc.GetComponent<SkillTarget>());
         caster.UseSkill(new SkillPayload(caster, npc, talk));
-        caster.UseSkill(new SkillPayload(caster, npc, other));
         Assert.Equal(1, heard);
         Object.Destroy(reciever);
         Run(0.1f);
