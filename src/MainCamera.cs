@@ -12,8 +12,6 @@ public class MainCamera : MonoBehaviour
     {
         Camera = GetComponent<Camera>();
         Instance = this; 
-        // Set here too, so puppets' physics steps that run before the first Update can read them.
-        Planes = GeometryUtility.CalculateFrustumPlanes(Camera);
     }
 
     private void Update()
