@@ -29,10 +29,10 @@ namespace UnityEngine
             Array.Sort(m_Keys, (p, q) => p.time.CompareTo(q.time));
         }
 
-        /// <summary>The curve's value at time; 0 for a curve without keys.</summary>
+        /// <summary>The curve's value at time; 0 for a curve without keys (also one the loader made, without the constructor).</summary>
         public float Evaluate(float time)
         {
-            if (m_Keys.Length == 0)
+            if (m_Keys == null || m_Keys.Length == 0)
             {
                 return 0f;
             }
