@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// One achievement, found by its asset name and mirrored to a Game Jolt trophy.
 /// </summary>
-[CreateAssetMenu(menuName = "Skeletal Dance Party/Achievements/Achievement")]
 public class Achievement : ScriptableObject
 {
     public string DisplayName;

@@ -4,7 +4,6 @@ using Rewired;
 /// <summary>
 /// The keybind map of the game, used for every controller.
 /// </summary>
-[CreateAssetMenu(menuName = "Skeletal Dance Party/Input/Controller Map Data")]
 public class ControllerMapData : ScriptableObject
 {
     public IControllerMap KeyboardMap;

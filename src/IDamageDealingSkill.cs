@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// Hits a living enemy target with Damage, raised by the caster's DamageBonus.
 /// </summary>
-[CreateAssetMenu(menuName = "SDS/Skills/Damage")]
 public class IDamageDealingSkill : ISkill
 {
     public Elements Damage;

@@ -4,7 +4,6 @@ using UnityEngine;
 /// The "Talk to" skill: valid on a puppet carrying a SkillTarget. Its effect is the
 /// TargetedBySkill call of StartUseSkill, which the target's InteractionReciever answers.
 /// </summary>
-[CreateAssetMenu(menuName = "SDS/Skills/Interact With")]
 public class InteractWith : ISkill
 {
     public override bool IsValidTarget(SkillPayload payload)

@@ -9,7 +9,6 @@ using UnityEngine;
 /// means "nothing" and is only chosen when AllowNothing is set. Nested lists resolve with the same
 /// level. The result is null when nothing is allowed.
 /// </summary>
-[CreateAssetMenu(menuName = "Skeletal Dance Party/Items/Leveled List")]
 public class LeveledList : IItem
 {
     [TitleGroup("Leveled Item List")]

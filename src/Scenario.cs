@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// One playable level: its map scene, its item levels and the scenarios finishing it unlocks.
 /// </summary>
-[CreateAssetMenu(menuName = "Skeletal Dance Party/Scenarios/Scenario")]
 public class Scenario : ScriptableObject
 {
     /// <summary>

@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// Every scenario of the game and the ones unlocked from the start.
 /// </summary>
-[CreateAssetMenu(menuName = "Skeletal Dance Party/Scenarios/Scenario Manager Data")]
 public class ScenarioManagerData : ScriptableObject
 {
     public Scenario[] Scenarios;

@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// The scenes the SceneLoader keeps loaded and the loading screen it shows meanwhile.
 /// </summary>
-[CreateAssetMenu(menuName = "Skeletal Dance Party/Scenes/Scene Loader Data")]
 public class SceneLoaderData : ScriptableObject
 {
     /// <summary>

@@ -47,7 +47,6 @@ public class LeveledSoul : ISoul
 /// A concrete soul: everything PuppetManager.SpawnFromSoul needs to build a puppet. The name is
 /// Name, or a random one from Namepool when RandomName is set.
 /// </summary>
-[CreateAssetMenu(menuName = "SDS/Souls/Soul")]
 public class Soul : ISoul
 {
     [TitleGroup("Soul")]

@@ -14,7 +14,7 @@ namespace UnityEngine
                 string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "DefaultCompany", "Skeletal Dance Party");
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "DefaultCompany", "Game");
                 }
                 Directory.CreateDirectory(path);
                 return path;
