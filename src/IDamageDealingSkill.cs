@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Hits a living enemy target with Damage, raised by the caster's DamageBonus.
 /// </summary>
@@ -55,11 +53,5 @@ public class IDamageDealingSkill : ISkill
         s = base.ReplaceDescriptionPlaceholders(s);
         s = s.Replace("$Damage", Damage.ToColorString());
         return s;
-    }
-
-    protected override void GUIDrawDescritionHelp()
-    {
-        base.GUIDrawDescritionHelp();
-        GUILayout.Label("$Damage - Damage");
     }
 }

@@ -89,22 +89,13 @@ public abstract class ISkill : ScriptableObject
     }
 
     /// <summary>
-    /// Puts a copy of HitArt on the target, or at the target position when there is none.
+    /// Puts a copy of HitArt on the target.
     /// </summary>
     public void AttachHitArt(SkillPayload payload)
     {
-        if (!HitArt)
-        {
-            return;
-        }
-
-        if (payload.Target)
+        if (HitArt)
         {
             Instantiate(HitArt, payload.Target.Origin.position, payload.Target.Origin.rotation, payload.Target.transform);
-        }
-        else
-        {
-            Instantiate(HitArt, payload.TargetPosition, Quaternion.identity);
         }
     }
 

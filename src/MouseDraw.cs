@@ -47,14 +47,10 @@ public class MouseDraw : MonoBehaviour
     }
 
     /// <summary>
-    /// The centre of the recorded path, or the cursor's position when nothing was drawn.
+    /// The centre of the recorded path.
     /// </summary>
     public Vector3 MiddlePoint()
     {
-        if (Points.Count == 0)
-        {
-            return transform.position;
-        }
         return Centroid(0);
     }
 
