@@ -11,7 +11,7 @@ public class SceneLoaderData : ScriptableObject
     public GameObject LoadingScreenUI;
 
     /// <summary>
-    /// Scene loaded once, additively, and never unloaded.
+    /// Scene loaded once, additively, when the first SceneLoader wakes.
     /// </summary>
     public string AlwaysLoaded;
 
