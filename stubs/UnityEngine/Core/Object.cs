@@ -11,7 +11,6 @@ namespace UnityEngine
 
         [NonSerialized] internal int hostInstanceId;
         [NonSerialized] internal bool hostDestroyed;
-        [NonSerialized] internal bool hostDestroyQueued;
         [NonSerialized] private string hostName = "";
 
         public Object()

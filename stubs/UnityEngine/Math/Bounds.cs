@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public Vector3 center { get { return m_Center; } }
 
-        public Vector3 size { get { return m_Extents * 2f; } }
-
         public Vector3 extents { get { return m_Extents; } }
 
         public Vector3 min { get { return m_Center - m_Extents; } }

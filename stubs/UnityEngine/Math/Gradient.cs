@@ -43,15 +43,6 @@ namespace UnityEngine
             m_AlphaKeys = new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         }
 
-        /// <summary>Replaces the keys (in any order).</summary>
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            m_ColorKeys = colorKeys == null ? new GradientColorKey[0] : (GradientColorKey[])colorKeys.Clone();
-            Array.Sort(m_ColorKeys, (p, q) => p.time.CompareTo(q.time));
-            m_AlphaKeys = alphaKeys == null ? new GradientAlphaKey[0] : (GradientAlphaKey[])alphaKeys.Clone();
-            Array.Sort(m_AlphaKeys, (p, q) => p.time.CompareTo(q.time));
-        }
-
         /// <summary>The colour at time t (0..1): RGB from the colour keys, alpha from the alpha keys.</summary>
         public Color Evaluate(float time)
         {

@@ -89,11 +89,6 @@ namespace UnityEngine
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         /// <summary>Rotation whose forward is the given direction and whose up is as close to upwards as it can be.</summary>
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
