@@ -51,7 +51,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         /// <summary>World scale as the product of the local scales up the chain (exact when no rotation mixes unequal axes).</summary>

@@ -27,7 +27,6 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return transform.position; }
-            set { transform.position = value; }
         }
 
         /// <summary>Moves the body to the position at the next fixed step.</summary>
