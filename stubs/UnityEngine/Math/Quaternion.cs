@@ -62,10 +62,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float Wrap(float degrees)
@@ -87,11 +83,6 @@ namespace UnityEngine
                 return identity;
             }
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
         }
 
         /// <summary>Rotation whose forward is the given direction and whose up is as close to upwards as it can be.</summary>
