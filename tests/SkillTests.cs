@@ -35,7 +35,7 @@ public class SkillTests : World
         return Activate(Host.MakeAsset(go));
     }
 
-    static Puppet Body<M>(Faction f, float x, bool alive = true) where M : MarionettePuppet
+    static Puppet Body<M>(Faction f, float x, bool alive = true, bool prefab = false) where M : MarionettePuppet
     {
         var go = Make("Puppet");
         go.transform.position = new Vector3(x, 0, 0);
@@ -51,7 +51,10 @@ public class SkillTests : World
         body.AddComponent<BoxCollider>();
         body.AddComponent<Rigidbody>();
         p.Marionette = body.AddComponent<M>().transform;
-        Activate(go);
+        if (prefab)
+            Prefab(go);
+        else
+            Activate(go);
         return p;
     }
 
@@ -137,6 +140,49 @@ public class SkillTests : World
         Run(0.3f);
         Assert.True(corpse.Health.Alive);
         Assert.Equal(10, corpse.Health.CurrentHealth);
+    }
+
+    [Fact]
+    public void TalkToOnSlotOneOrTelekinesisComesFirstAtASkillTarget()
+    {
+        var reva = Reva();
+        var soul = Asset<Soul>();
+        (soul.Body, soul.Life) = (Body<MarionettePuppet>(enemy, 0, true, true), 10);
+        var point = Make("Point").AddComponent<PuppetSpawnPoint>();
+        (point.soul, point.player) = (soul, enemy);
+        var talk = reva.GetComponent<PlayerController>().UseSkill;
+        var heard = new UnityEngine.Events.UnityEvent();
+        int count = 0;
+        heard.AddListener(() => count++);
+        point.gameObject.AddComponent<InteractionReciever>().OnTargetedBySkill[talk] = heard;
+        Activate(point.gameObject);
+        point.SpawnPuppet();
+        var hit = Skill<IDamageDealingSkill>(0);
+        hit.Damage = new Elements(2, 0, 0);
+        reva.AddSkill(hit);
+        Run(0.1f);
+        var npc = point.SpawnedCharacter;
+        foreach (var key in new[] { "Cast Spell Slot 1", "Telekinesis Spell" })
+        {
+            Press(key);
+            Run(0.6f);
+        }
+        Assert.Equal((2, 10f), (count, npc.Health.CurrentHealth));
+        Object.Destroy(npc.GetComponent<SkillTarget>());
+        Run(0.1f);
+        Press("Cast Spell Slot 1");
+        Run(0.6f);
+        Assert.Equal((2, 8f), (count, npc.Health.CurrentHealth));
+    }
+
+    [Fact]
+    public void DpsIsDamagePerCooldownSecondOrOneHitASecond()
+    {
+        var hit = Skill<IDamageDealingSkill>(0, 4);
+        hit.Damage = new Elements(8, 4, 2);
+        Assert.Equal(new Elements(2, 1, 0.5f), hit.CalculateDPS());
+        hit.CooldownTime = 0;
+        Assert.Equal(hit.Damage, hit.CalculateDPS());
     }
 
     [Fact]
