@@ -13,6 +13,13 @@ public class RevaTests : World
     PlayerCameraRig Rig => reva.GetComponent<CameraTarget>().VirtualCamera;
     PhysicsGrabber Grabber => reva.CursorInstance.GetComponent<PhysicsGrabber>();
 
+    class Hover : MonoBehaviour, ICursorHoverable
+    {
+        public int In, Out;
+        public void OnCursorEnter() => In++;
+        public void OnCursorExit() => Out++;
+    }
+
     static T New<T>(Component parent = null, int layer = 0) where T : Component
     {
         var go = new GameObject(typeof(T).Name) { layer = layer };
@@ -157,6 +164,56 @@ public class RevaTests : World
             Run(0.02f);
             Assert.Equal(Vector3.zero, doll.MoveDirection);
             stop(false);
+        }
+    }
+
+    [Fact]
+    public void HeldMoveCameraTurnsAndZoomsWithinBounds()
+    {
+        Build();
+        (Rig.CameraSpeed, Rig.CameraZoomSpeed, Rig.CameraMinDistance, Rig.CameraMaxDistance) = (200, 20, 2, 6);
+        Set(MoveCamera, 1);
+        foreach (var (v, pitch, z) in new[] { (-1, 85f, -6f), (1, 10f, -2f) })
+        {
+            Set(CursorVertical, v);
+            Set(ChooseMinion, -v);
+            Run(1);
+            Assert.Equal(pitch, Rig.transform.eulerAngles.x, 2);
+            Assert.Equal(z, Rig.Camera.transform.localPosition.z, 3);
+        }
+    }
+
+    [Fact]
+    public void GamepadMovesTheInterfaceCursorWithinItsCircle()
+    {
+        Build();
+        var ui = PlayerUserInterfaceCursor.Instance;
+        ui.transform.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+        ui.Speed = 10;
+        var input = Rewired.ReInput.players.GetPlayer(0);
+        input.SetLastActiveController(input.AddJoystick());
+        Set(CursorHorizontal, 1);
+        Set(CursorVertical, 1);
+        Run(0.1f);
+        Assert.Equal(new Vector2(1010, 590), ui.Position());
+        Run(2);
+        Assert.InRange((ui.Position() - new Vector2(960, 540) - new Vector2(381.838f, 381.838f)).magnitude, 0, 0.01f);
+    }
+
+    [Fact]
+    public void HoverablesHearEnterAndExitOnlyOverTheGameArea()
+    {
+        Build();
+        reva.CursorInstance.HoverableMask = 1 << Crate;
+        var box = New<BoxCollider>(null, Crate).gameObject.AddComponent<Hover>();
+        box.transform.position = new Vector3(3, 1, 0);
+        var ui = PlayerUserInterfaceCursor.Instance;
+        foreach (var (step, enter, exit) in new (System.Action, int, int)[] {
+            (() => Point(3, 0), 0, 0), (ui.StartHoverGamerArea, 1, 0), (ui.EndHoverGameArea, 1, 1), (ui.StartHoverGamerArea, 2, 1), (() => Point(-3, 0), 2, 2) })
+        {
+            step();
+            Run(0.1f);
+            Assert.Equal((enter, exit), (box.In, box.Out));
         }
     }
 
