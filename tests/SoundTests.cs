@@ -54,6 +54,38 @@ public class SoundTests : World
     }
 
     [Fact]
+    public void SpawnSoundPlaysOnceAtStartAttachedOrInPlace()
+    {
+        var effect = Effect(AudioClip.Create("hum", 9));
+        var (carrier, spot) = (Make("Carrier"), Make("Spot"));
+        spot.transform.position = Vector3.one;
+        foreach (var go in new[] { carrier, spot })
+            go.AddComponent<SoundWhenSpawn>().Sound = effect;
+        carrier.GetComponent<SoundWhenSpawn>().AttachToMe = true;
+        Activate(carrier);
+        Activate(spot);
+        Assert.Empty(Object.FindObjectsOfType<SoundObject>());
+        Run(1);
+        var sounds = Object.FindObjectsOfType<SoundObject>();
+        Assert.Equal(2, sounds.Length);
+        Assert.Single(sounds, s => s.transform.parent == carrier.transform);
+        Assert.Single(sounds, s => !s.transform.parent && s.transform.position.Equals(Vector3.one));
+    }
+
+    [Fact]
+    public void FirstGameSessionOutlivesSceneLoadsLaterOnesRemoveThemselves()
+    {
+        var first = Activate(Make("Session")).AddComponent<GameSession>();
+        GameObject later = null;
+        Host.RegisterScene("Next", () => (later = new GameObject("Later")).AddComponent<GameSession>());
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Next");
+        Run(0.1f);
+        Assert.True(first && later);
+        Assert.Same(first, GameSession.Instance);
+        Assert.False(later.GetComponent<GameSession>());
+    }
+
+    [Fact]
     public void NoClipPlaysNothing()
     {
         var effect = Effect(null);
