@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class DamageTests : World
@@ -128,5 +129,58 @@ public class DamageTests : World
         puppet.RemoveItem(lute);
         puppet.DamageBonus = new Elements(0, 0, 1);
         Assert.Equal(Element.Music, puppet.PuppetKind);
+    }
+
+    [Fact]
+    public void HealthBarsFollowTheHealthFlashOnDamageAndLetGoOfADestroyedHealth()
+    {
+        var puppet = Body();
+        var health = Activate(puppet.gameObject).GetComponent<HealthComponent>();
+        var hud = Activate(Make("HUD"));
+        hud.AddComponent<GUIManager>();
+        var orb = hud.AddComponent<HealthOrb>();
+        orb.OrbImage = hud.AddComponent<Image>();
+        var bar = hud.AddComponent<Slider>();
+        var slider = hud.AddComponent<HealthSlider>();
+        var flash = slider.FlashImage = Make("Flash", hud.transform).AddComponent<Image>();
+        flash.enabled = false;
+        orb.AttachToPuppet(puppet);
+        slider.AttachToPuppet(puppet);
+        Assert.Equal((1f, 100f, 100f), (orb.OrbImage.fillAmount, bar.maxValue, bar.value));
+        health.SetHealth(40, 160);
+        health.DealDamage(Hit(10, 0, 0));
+        Assert.Equal((0.1875f, 160f, 30f, true), (orb.OrbImage.fillAmount, bar.maxValue, bar.value, flash.enabled));
+        Run(0.16f);
+        Assert.True(flash.enabled);
+        Run(0.06f);
+        Assert.False(flash.enabled);
+
+        Object.Destroy(puppet.gameObject);
+        Run(0.1f);
+        health.DealDamage(Hit(20, 0, 0));
+        Assert.Equal((0.1875f, 30f, false), (orb.OrbImage.fillAmount, bar.value, flash.enabled));
+    }
+
+    [Fact]
+    public void DestroyingAMagicalWallPushesItsNearBodiesAndOpensTheWay()
+    {
+        var wall = Activate(Make("Wall"));
+        var collider = wall.AddComponent<BoxCollider>();
+        var obstacle = wall.AddComponent<UnityEngine.AI.NavMeshObstacle>();
+        var magic = wall.AddComponent<MagicalWall>();
+        magic.ExplosionRandomness = 50;
+        magic.Fields = new[] { Make("Field", wall.transform) };
+        var bodies = new[] { 0.5f, 2 }.Select(x =>
+        {
+            var body = Make("Stone", wall.transform).AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.transform.position = new Vector3(x, 0, 0);
+            return body;
+        }).ToArray();
+        magic.DestroyWall();
+        Run(0.1f);
+        Assert.True(bodies[0].transform.position.x > 0.5f);
+        Assert.Equal(new Vector3(2, 0, 0), bodies[1].transform.position);
+        Assert.False(bodies[1].isKinematic || collider.enabled || obstacle.enabled || magic.Fields[0].activeInHierarchy);
     }
 }

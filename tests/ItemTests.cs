@@ -232,4 +232,62 @@ public class ItemTests : World
         Assert.Equal(2, Object.FindObjectsOfType<Puppet>().Length);
         Assert.Empty(Object.FindObjectsOfType<ItemChest>());
     }
+
+    [Fact]
+    public void EquipmentDescribesItsPartsAndWhoEquipsItAndValuesItself()
+    {
+        var sword = Sword();
+        var skill = (IDamageDealingSkill)sword.AddedSkills[0];
+        skill.Name = "Slash";
+        skill.Description = "$Name";
+        Assert.Equal(" <b>Resist <Color=yellow>25% Might</Color> <Color=green>50% Music</Color> damage.</b> <b>Increase <Color=cyan>50% Magic</Color> damage.</b> Slash " +
+            "\n<i><color=grey>Equippable by <b>Minions</b> in <b>right hand</b>.</color></i>", sword.GetDescription());
+        var hat = Asset<EquipmentItem>();
+        hat.Description = "Hat";
+        hat.AddedResistances = new Elements(0.5f, -1, 0);
+        hat.EquipmentType = EquipmentType.PlayerOnly;
+        Assert.Equal("Hat \n<i><color=grey>Equippable by <b>Reva</b> on <b>head</b>.</color></i>", hat.GetDescription());
+
+        skill.Damage = new Elements(4, 0, 0);
+        skill.CooldownTime = 2;
+        sword.AddedSkills = new ISkill[] { skill, Asset<Rssurect>() };
+        sword.OnValidate();
+        Assert.Equal(default(Elements), sword.ItemValue);
+        sword.AutoCalculateItemValue = true;
+        sword.OnValidate();
+        Assert.Equal(new Elements(2.25f, 5, 0.5f), sword.ItemValue);
+    }
+
+    [Fact]
+    public void FoundItemsOfAllowedRaritiesLieOnTheNextChildPoints()
+    {
+        Level();
+        var found = new[] { ItemRarity.Epic, ItemRarity.Common, ItemRarity.Epic }.Select(r =>
+        {
+            var item = Asset<HealingItem>();
+            item.Rarity = r;
+            GamePersistentStateManager.Instance.FoundItem(item);
+            return (IItem)item;
+        }).ToArray();
+        var shelf = Make("Shelf");
+        shelf.AddComponent<FoundPlayerItems>().AllowedRaritys = new System.Collections.Generic.List<ItemRarity> { ItemRarity.Epic };
+        for (int x = 1; x <= 3; x++)
+            Make("Point", shelf.transform).transform.position = Vector3.right * x;
+        Activate(shelf);
+        Run(0.1f);
+        Assert.Equal(new[] { (found[0], Vector3.right, false), (found[2], Vector3.right * 2, false) },
+            Object.FindObjectsOfType<ItemChest>().Select(c => (c.ContainingItem, c.transform.position, c.CanAutoLoot)));
+    }
+
+    [Fact]
+    public void GiveItemsOnStartEquipsItsItems()
+    {
+        Level();
+        var puppet = Body(Vector3.zero);
+        var sword = Sword();
+        puppet.gameObject.AddComponent<GiveItemsOnStart>().ItemsToGive = new[] { sword };
+        Run(0.1f);
+        Assert.Equal(new[] { sword }, puppet.State.EquippedItems);
+        Assert.Same(sword.AddedSkills[0], puppet.DefaultAttackSkill);
+    }
 }
