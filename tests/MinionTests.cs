@@ -1,6 +1,8 @@
+using System.Linq;
 using Rewired;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.UI;
 using Xunit;
 
 public class MinionTests : World
@@ -240,5 +242,58 @@ public class MinionTests : World
         Assert.Equal(0f, better.ItemValue(free, puppet));
         puppet.Health.SetHealth(60, 100);
         Assert.Equal(0f, heal.ItemValue(potion, puppet));
+    }
+
+    [Fact]
+    public void TheHudMarksTheFocusedMinionWhichTrailsCloserBehindReva()
+    {
+        Managers();
+        var bard = Minion(new Vector3(0, 0, 2), 1);
+        var brute = Minion(new Vector3(0, 0, 3));
+        bard.Puppet.Name = "Bard";
+        var blobs = new[] { brute, bard }.Select(m => Make("Blob", m.transform).AddComponent<SpriteRenderer>().gameObject.AddComponent<UnitSelectionBlob>()).ToArray();
+        var hud = Make("Selection");
+        var box = hud.AddComponent<SelectedPuppetsBox>();
+        box.PuppetContainer = hud.transform;
+        var icon = Make("Icon");
+        box.PuppetIconPrefab = icon.AddComponent<PuppetIcon>();
+        box.PuppetIconPrefab.Selected = icon.AddComponent<Image>();
+        box.PuppetIconPrefab.Health = icon.AddComponent<Slider>().gameObject.AddComponent<HealthSlider>();
+        Prefab(icon);
+        var dialog = Make("Dialog", hud.transform).AddComponent<PuppetDialog>();
+        dialog.PuppetName = dialog.gameObject.AddComponent<Text>();
+        dialog.HealthSlider = dialog.gameObject.AddComponent<Slider>().gameObject.AddComponent<HealthSlider>();
+        Activate(hud);
+        var reva = Reva();
+        Press(InputNames.GatherMinions);
+        Press(InputNames.GatherMinions);
+        Press(InputNames.ChooseMinion);
+        bard.Puppet.Health.SetHealth(4);
+        Assert.Equal(new[] { (brute.Puppet, false), (bard.Puppet, true) }, hud.transform.GetComponentsInChildren<PuppetIcon>().Select(i => (i.Puppet, i.Selected.enabled)));
+        Assert.Equal(new[] { (true, Color.white), (true, Color.green) }, blobs.Select(b => (b.gameObject.activeInHierarchy, b.GetComponent<SpriteRenderer>().color)));
+        Assert.Equal(("Bard", 4f), (dialog.PuppetName.text, dialog.GetComponent<Slider>().value));
+        Run(0.5f);
+        var back = reva.transform.position - reva.transform.forward;
+        Assert.Equal((back, back - 2 * reva.transform.forward), (bard.state.TargetPosition, brute.state.TargetPosition));
+    }
+
+    [Fact]
+    public void TheOverlayIsSpawnedOnceAtStartOrOnFirstDamage()
+    {
+        Managers();
+        var ui = Make("Overlay");
+        var overlays = Activate(Make("Overlays")).AddComponent<MinionOverlaymanager>();
+        overlays.InterfacePrefab = ui.AddComponent<MinionUserInterface>();
+        overlays.InterfacePrefab.Health = ui.AddComponent<Slider>().gameObject.AddComponent<HealthSlider>();
+        Prefab(ui);
+        var early = Minion(Vector3.zero).gameObject.AddComponent<ThinkVisualizer>();
+        early.SpawnAtStart = early.SpawnAtDamage = true;
+        var late = Minion(Vector3.one).gameObject.AddComponent<ThinkVisualizer>();
+        late.SpawnAtDamage = true;
+        Host.Step(0.02f);
+        Assert.Single(overlays.GetComponentsInChildren<MinionUserInterface>());
+        foreach (var v in new[] { early, late, late })
+            v.GetComponent<HealthComponent>().DealDamage(new DamagePayload { Damage = new Elements(2, 0, 0) });
+        Assert.Equal(new[] { 8f, 6f }, overlays.GetComponentsInChildren<Slider>().Select(s => s.value));
     }
 }

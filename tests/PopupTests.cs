@@ -51,6 +51,11 @@ public class PopupTests : World
         gui.PuppetPopupPrefab.PuppetEffects = New<PuppetEffectsGUIElement>("Effects", gui.PuppetPopupPrefab.transform);
         gui.PuppetPopupPrefab.Health = New<Slider>("Health", gui.PuppetPopupPrefab.transform).gameObject.AddComponent<HealthSlider>();
         Actions(gui.PuppetPopupPrefab);
+        var icon = gui.IconPopupPrefab = New<IconPopup>("Icon popup");
+        icon.Title = New<Text>("Title", icon.transform);
+        icon.Description = New<Text>("Description", icon.transform);
+        icon.Image = icon.gameObject.AddComponent<Image>();
+        Host.MakeAsset(icon.gameObject);
         Host.MakeAsset(gui.PopupPrefab.gameObject);
         Host.MakeAsset(gui.PuppetPopupPrefab.gameObject);
         keys = Asset<KeyboardMap>();
@@ -183,5 +188,88 @@ public class PopupTests : World
         Host.Step(0.02f);
         Assert.Equal(("Button A", keys.KeyImage), (cast.Text.text, cast.Image.sprite));
         Assert.False(grab.Image.enabled);
+    }
+
+    [Fact]
+    public void HoverTextOffersTelekinesisOnlyWhenItCanBePickedUp()
+    {
+        Host.BeginScene();
+        Managers();
+        var rock = New<TextOnHover>("Rock");
+        rock.PickupName = "Rock";
+        rock.PickupDescription = "Heavy";
+        rock.gameObject.AddComponent<Pickupable>().CanPickUp = true;
+        var sign = New<Pickupable>("Sign").gameObject.AddComponent<TextOnHover>();
+        Host.EndScene();
+        Host.Step(0.02f);
+        rock.OnCursorEnter();
+        Host.Step(0.02f);
+        var popup = Object.FindObjectOfType<GenericPopup>();
+        Assert.Equal(new[] { "Rock", "Heavy", "Telekinesis:-" }, new[] { popup.Title.text, popup.Description.text }.Concat(Lines(popup)));
+        rock.OnCursorExit();
+        Host.Step(0.02f);
+        Assert.False(popup);
+        sign.OnCursorEnter();
+        popup = Object.FindObjectOfType<GenericPopup>();
+        Assert.Empty(Lines(popup));
+        Object.Destroy(sign.gameObject);
+        Host.Step(0.02f);
+        Assert.False(popup);
+    }
+
+    [Fact]
+    public void AnItemIconShowsItsPopupAndAClickInTheDialogDropsTheItem()
+    {
+        Host.BeginScene();
+        Managers();
+        New<EventManager>("Events");
+        New<PuppetManager>("Puppets").ItemChests[ItemRarity.Common] = Host.MakeAsset(New<ItemChest>("Chest").gameObject).GetComponent<ItemChest>();
+        var puppet = New<Puppet>("Bones");
+        puppet.Origin = puppet.transform;
+        var dialog = New<PuppetDialog>("Dialog");
+        dialog.PuppetName = New<Text>("Name", dialog.transform);
+        dialog.HealthSlider = New<Slider>("Health", dialog.transform).gameObject.AddComponent<HealthSlider>();
+        dialog.ItemContainer = dialog.transform;
+        dialog.ItemPrefab = New<Image>("Item").gameObject.AddComponent<ItemGUI>();
+        Host.MakeAsset(dialog.ItemPrefab.gameObject);
+        Host.EndScene();
+        var helm = Asset<EquipmentItem>();
+        helm.Name = "Helm";
+        helm.ItemColor = Color.yellow;
+        puppet.AddItem(helm);
+        Host.Step(0.02f);
+        EventManager.Instance.BroadcastPuppetSelected(puppet);
+        var icon = dialog.GetComponentInChildren<ItemGUI>();
+        icon.MouseOver();
+        var popup = Object.FindObjectOfType<IconPopup>();
+        Assert.Equal(("Helm", Color.yellow), (popup.Title.text, popup.Title.color));
+        icon.MouseExit();
+        Host.Step(0.02f);
+        Assert.False(popup);
+        icon.MouseOver();
+        icon.MouseClick();
+        Host.Step(0.02f);
+        Assert.Null(Object.FindObjectOfType<IconPopup>());
+        Assert.Empty(puppet.State.EquippedItems);
+        Assert.Same(helm, Object.FindObjectOfType<ItemChest>().ContainingItem);
+    }
+
+    [Fact]
+    public void ThePopupFollowsTheMouseAndFlipsItsPivotAtTheEdges()
+    {
+        var screen = Activate(Make("Screen")).AddComponent<RectTransform>();
+        screen.sizeDelta = new Vector2(800, 600);
+        var rect = Make("Popup", screen).AddComponent<RectTransform>();
+        rect.sizeDelta = new Vector2(200, 100);
+        Input.mousePosition = new Vector3(700, 50, 0);
+        rect.gameObject.AddComponent<ChangePivotWhenOutsideScreen>();
+        Run(0.1f);
+        Assert.Equal((new Vector2(1, 0), new Vector3(700, 50, 0)), (rect.pivot, rect.position));
+        Input.mousePosition = new Vector3(590, 300, 0);
+        Run(0.06f);
+        Assert.Equal(new Vector2(1, 1), rect.pivot);
+        Input.mousePosition = new Vector3(570, 300, 0);
+        Run(0.1f);
+        Assert.Equal((new Vector2(0, 1), new Vector3(590, 300, 0)), (rect.pivot, rect.position));
     }
 }
