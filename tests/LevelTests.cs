@@ -150,6 +150,7 @@ public class LevelTests : World
         Host.RegisterScene("UI", () => { });
         Host.RegisterScene("Managers", () =>
         {
+            loader();
             var go = new GameObject("Managers");
             go.AddComponent<GameManager>();
             go.AddComponent<EventManager>();
@@ -158,7 +159,6 @@ public class LevelTests : World
         });
         Host.RegisterScene("Menu", () =>
         {
-            loader();
             new GameObject("Play").AddComponent<LoadScenario>().Scenario = scenario;
         });
         Host.RegisterScene("Crypt", () =>
@@ -182,7 +182,7 @@ public class LevelTests : World
             if (texts[texts.Count - 1] != screen.Subtext.text)
                 texts.Add(screen.Subtext.text);
         }
-        Assert.Equal(2, loaded);
+        Assert.Equal(3, loaded);
         Assert.Single(Object.FindObjectsOfType<SceneLoader>());
         Assert.Equal(new[] { "Managers Single", "UI Additive", "Crypt Additive" }, steps);
         Assert.Equal(new[] { "", "Managers", "UI", "Crypt" }, texts);

@@ -44,7 +44,7 @@ namespace UnityEngine
 
             foreach (Component c in SceneComponents())
             {
-                if (!c.hostStarted && c.hostAwoken && Runs(c))
+                if (!c.hostStarted && c.hostAwoken && Runs(c) && !DestroyedBeforeStart(c))
                 {
                     c.hostStarted = true;
                     object result = Send(c, "Start");

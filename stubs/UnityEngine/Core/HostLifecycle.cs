@@ -200,6 +200,30 @@ namespace UnityEngine
             destroyQueue.Add((target, Time.hostTime + Math.Max(0f, delay)));
         }
 
+        // Unity starts nothing that was destroyed before its Start, such as a duplicate that removed itself in Awake
+        private static bool DestroyedBeforeStart(Component c)
+        {
+            foreach ((Object target, double due) in destroyQueue)
+            {
+                if (due > Time.hostTime + TimeEpsilon)
+                {
+                    continue;
+                }
+                if (ReferenceEquals(target, c))
+                {
+                    return true;
+                }
+                for (Transform t = c.hostGameObject.hostTransform; !(t is null); t = t.hostParent)
+                {
+                    if (ReferenceEquals(target, t.hostGameObject))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
         private static void ProcessDestroys()
         {
             bool any = false;
