@@ -33,8 +33,7 @@ namespace UnityEngine
         /// <summary>The curve's value at time; 0 for a curve without keys.</summary>
         public float Evaluate(float time)
         {
-            // a curve the loader filled in (made without a constructor) has no key array
-            if (m_Keys == null || m_Keys.Length == 0)
+            if (m_Keys.Length == 0)
             {
                 return 0f;
             }
