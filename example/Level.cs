@@ -18,9 +18,9 @@ static class Level
     static ScenarioManagerData ScenarioData;
     static SceneLoaderData LoaderData;
     static Soul MinionSoul, EnemySoul;
-    static EquipmentItem Grimoire, Crown;
+    static EquipmentItem Grimoire, Crown, Helm;
     static InteractWith TalkTo;
-    static DropResourceItems[] Commands;
+    static IAIBehaviour[] Commands;
     static GameObject Placeholder, EmptyIcon;
     static PlayerCursor CursorPrefab;
     static PlayerCameraRig RigPrefab;
@@ -104,14 +104,13 @@ static class Level
         Crown.Rarity = ItemRarity.Rare;
         Crown.DamageBonus = new Elements(0.2f, 0, 0);
 
-        // the commands are behaviours of the one class the files have
-        var better = Data<GetBetterEquipment>("Better equipment");
-        Commands = new DropResourceItems[5];
-        for (int i = 0; i < Commands.Length; i++)
-        {
-            Commands[i] = Data<DropResourceItems>("Command " + i);
-            Commands[i].ItemEvaluator = better;
-        }
+        Helm = Item("Skull helm", EquipmentSlot.Head);
+        Helm.EquipmentType = EquipmentType.Minion;
+
+        // the commander's orders, from follow (lowest) to an attack order (highest)
+        var fetch = Data<PickupItemChest>("Fetch");
+        fetch.PickupPriority = 4;
+        Commands = new IAIBehaviour[] { Move("Follow", 1), Move("Move", 2), Attack("Attack-move", 3, true, true), fetch, Attack("Attack", 5, false, false) };
 
         var cursor = Go("Cursor");
         cursor.AddComponent<Rigidbody>();
@@ -146,10 +145,14 @@ static class Level
         chest.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
         chest.AddComponent<Rigidbody>();
         chest.AddComponent<Pickupable>().CanPickUp = true;
+        chest.AddComponent<TextOnHover>();
         ChestPrefab = Prefab(chest.AddComponent<ItemChest>());
 
         MinionSoul = MakeSoul("Bonny", Body("Skeleton", 30f));
+        MinionSoul.Skills = new ISkill[] { Blow("Bone claw", 4f) };
         EnemySoul = MakeSoul("Farmer", Body("Villager", 40f));
+        EnemySoul.Skills = new ISkill[] { Blow("Pitchfork", 3f) };
+        EnemySoul.Behaviours = new IAIBehaviour[] { Attack("Fight back", 1, true, false) };
 
         SkillIconPrefab = Icon("Skill icon").AddComponent<SkillIcon>();
         SkillIconPrefab.CooldownFill = Go("Cooldown", SkillIconPrefab.transform).AddComponent<Image>();
@@ -171,6 +174,44 @@ static class Level
         item.EquipmentType = EquipmentType.PlayerOnly;
         item.EquipmentSlot = slot;
         return item;
+    }
+
+    static MoveToPosition Move(string name, int priority)
+    {
+        var move = Data<MoveToPosition>(name);
+        move.MovePriority = priority;
+        return move;
+    }
+
+    // searching attacks take the closest enemy in sight within 5 units
+    static AttackTargets Attack(string name, int priority, bool search, bool attackMove)
+    {
+        var attack = Data<AttackTargets>(name);
+        attack.AttackPriority = priority;
+        if (search)
+        {
+            var closest = Data<GetClosestTargets>("Closest enemy");
+            closest.TargetEnemies = true;
+            attack.TargetEvaluation = closest;
+        }
+        attack.AgressionRadius = 5f;
+        attack.AttackBlockingLayers = 1 << Ground;
+        attack.AttackDistance = 1.5f;
+        attack.MoveToTargetPosition = attackMove;
+        attack.RemoveWhenDone = attackMove || !search;
+        return attack;
+    }
+
+    // a close-range attack once a second
+    static IDamageDealingSkill Blow(string name, float might)
+    {
+        var blow = Data<IDamageDealingSkill>(name);
+        blow.Name = name;
+        blow.AttackSkillPriority = 1;
+        blow.CastTime = 0.5f;
+        blow.CooldownTime = 1f;
+        blow.Damage = new Elements(might, 0, 0);
+        return blow;
     }
 
     // an icon of the HUD: an image showing a blank sprite
@@ -339,5 +380,6 @@ static class Level
         MinionSpawn = Spawn(MinionSoul, Undead, 3, 2);
         EnemySpawn = Spawn(EnemySoul, Villagers, -5, 4);
         Go("Chest spawn", null, 4, 0, -3).AddComponent<ItemSpawnPoint>().ItemToSpawn = Crown;
+        Go("Helm spawn", null, 6, 0, 0).AddComponent<ItemSpawnPoint>().ItemToSpawn = Helm;
     }
 }

@@ -46,6 +46,18 @@ static class Program
         Host.Run(0.1f);
         Hold(InputNames.CommandMinions, 0.1f);
         Host.Run(1.5f);
+        AIController ai = minion.GetComponent<AIController>();
+        Report(minion, ai);
+        ItemChest helm = Object.FindObjectsOfType<ItemChest>().FirstOrDefault(c => c.ContainingItem.Name == "Skull helm");
+        if (helm)
+        {
+            Say("command minions held over the chest of the skull helm: fetch it");
+            PointAt(helm.transform.position);
+            Host.Run(0.1f);
+            Hold(InputNames.CommandMinions, 0.3f);
+            Host.Run(2f);
+            Report(minion, ai);
+        }
         ItemChest chest = Object.FindObjectOfType<ItemChest>();
         if (chest)
         {
@@ -61,6 +73,13 @@ static class Program
             }
             Hold(InputNames.GrabObject, 0.5f);
         }
+        Say("command minions held over " + enemy.Name + ": attack-move there");
+        PointAt(enemy.transform.position);
+        Host.Run(0.1f);
+        Hold(InputNames.CommandMinions, 0.3f);
+        Host.Run(3f);
+        Report(minion, ai);
+        Console.WriteLine("[game] " + enemy.Name + " targets " + Target(enemy) + ", " + Health(enemy) + "; Reva " + Health(reva));
         Say("cast spell slot 2 at " + enemy.Name);
         PointAt(enemy.transform.position);
         Host.Run(0.1f);
@@ -72,7 +91,6 @@ static class Program
         Console.WriteLine("Reva at " + reva.transform.position + ", " + Health(reva)
             + ", items: " + string.Join(", ", reva.State.EquippedItems.Select(i => i.Name))
             + ", skills: " + string.Join(", ", reva.State.Skills.Select(s => s.Name)));
-        AIController ai = minion.GetComponent<AIController>();
         Console.WriteLine("Minion " + minion.Name + " at " + minion.transform.position + ", " + Health(minion)
             + ", selected: " + reva.GetComponent<PuppetCommander>().SelectedControllers.Contains(ai)
             + ", behaviour: " + (ai.CurrentBehaviour ? ai.CurrentBehaviour.name : "none"));
@@ -85,6 +103,19 @@ static class Program
             Console.WriteLine("Thrown in the game: " + e);
         }
         return Host.Exceptions.Count > 0 ? 1 : 0;
+    }
+
+    static void Report(Puppet minion, AIController ai)
+    {
+        Console.WriteLine("[game] " + minion.Name + " at " + minion.transform.position + ", " + Health(minion)
+            + ", behaviour: " + (ai.CurrentBehaviour ? ai.CurrentBehaviour.name : "none") + ", target: " + Target(minion)
+            + ", items: " + string.Join(", ", minion.State.EquippedItems.Select(i => i.Name)));
+    }
+
+    static string Target(Puppet puppet)
+    {
+        Puppet target = puppet.GetComponent<AIController>().state.TargetCharacter;
+        return target ? target.Name : "none";
     }
 
     static string Health(Puppet puppet)

@@ -108,6 +108,13 @@ public class EquipmentItem : IItem {
             Puppet.AddSkill(skill);
         }
 
+        AIController controller = Puppet.GetComponent<AIController>();
+        if (controller) {
+            foreach (IAIBehaviour strategy in AddedStrategies) {
+                controller.AddBehaviour(strategy);
+            }
+        }
+
         // These sums must be subtracted in RemoteFromPuppet, or equipping and unequipping
         // repeatedly would make them drift.
         Puppet.Health.Resistances                          += AddedResistances;
@@ -131,6 +138,13 @@ public class EquipmentItem : IItem {
         
         foreach (ISkill skill in AddedSkills) {
             Puppet.RemoveSkill(skill);
+        }
+
+        AIController controller = Puppet.GetComponent<AIController>();
+        if (controller) {
+            foreach (IAIBehaviour strategy in AddedStrategies) {
+                controller.RemoveBehaviour(strategy);
+            }
         }
 
         Puppet.State.OccupiedSlots.Remove(EquipmentSlot);

@@ -7,28 +7,26 @@ using Xunit;
 
 public class MinionTests : World
 {
-    public class Walk : IAIBehaviour
+    Faction Undead, Villagers;
+    IDamageDealingSkill Claw;
+
+    static MoveToPosition Move(int priority)
     {
-        public int Priority;
-        public override void ExecuteStrategy(AIController c) { c.StartMoveTowards(c.state.TargetPosition); }
-        public override int GetPriority(AIController c) { return Priority; }
-        public override string GetDebugDescription(AIController c) { return ""; }
-        public override bool ShouldRemove(AIController c) { return false; }
-        public override Sprite GetSprite(AIController c) { return null; }
+        var move = Asset<MoveToPosition>();
+        move.MovePriority = priority;
+        return move;
     }
 
-    public class SideItems : IItemEvaluation
+    static AttackTargets Attack(int priority, bool search, bool attackMove)
     {
-        public override float ItemValue(IItem item, Puppet p) { return ((EquipmentItem)item).EquipmentSlot == EquipmentSlot.Side ? 1 : 0; }
-    }
-
-    Faction Undead;
-
-    static Walk Walker(int priority)
-    {
-        var w = Asset<Walk>();
-        w.Priority = priority;
-        return w;
+        var attack = Asset<AttackTargets>();
+        attack.AttackPriority = priority;
+        var closest = Asset<GetClosestTargets>();
+        closest.TargetEnemies = true;
+        attack.TargetEvaluation = search ? closest : null;
+        (attack.AgressionRadius, attack.AttackBlockingLayers, attack.AttackDistance) = (3, 1 << 3, 1.5f);
+        attack.MoveToTargetPosition = attack.RemoveWhenDone = attackMove;
+        return attack;
     }
 
     static GameObject Prefab(GameObject go)
@@ -47,7 +45,10 @@ public class MinionTests : World
 
     GameObject Managers()
     {
-        Undead = Asset<Faction>();
+        (Undead, Villagers, Claw) = (Asset<Faction>(), Asset<Faction>(), Asset<IDamageDealingSkill>());
+        Undead.Enemies.Add(Villagers);
+        Villagers.Enemies.Add(Undead);
+        (Claw.AttackSkillPriority, Claw.CooldownTime, Claw.Damage) = (1, 0.2f, new Elements(1, 0, 0));
         var m = Activate(Make("Managers"));
         m.AddComponent<EventManager>();
         m.AddComponent<TimeManager>();
@@ -62,7 +63,7 @@ public class MinionTests : World
         return m;
     }
 
-    AIController Minion(Vector3 at, float music = 0, params IItem[] items)
+    Soul Bones(float music = 0, params IItem[] items)
     {
         var body = Make("Bones");
         body.AddComponent<BoxCollider>();
@@ -76,7 +77,18 @@ public class MinionTests : World
         soul.Speed = soul.Acceleration = 50;
         soul.DamageBonus = new Elements(0, 0, music);
         soul.Items = items;
-        return PuppetManager.Instance.SpawnFromSoul(soul, Undead, at, Quaternion.identity).GetComponent<AIController>();
+        soul.Skills = new ISkill[] { Claw };
+        return soul;
+    }
+
+    AIController Minion(Vector3 at, float music = 0, params IItem[] items)
+    {
+        return PuppetManager.Instance.SpawnFromSoul(Bones(music, items), Undead, at, Quaternion.identity).GetComponent<AIController>();
+    }
+
+    AIController Enemy(Vector3 at)
+    {
+        return PuppetManager.Instance.SpawnFromSoul(Bones(), Villagers, at, Quaternion.identity).GetComponent<AIController>();
     }
 
     PuppetCommander Reva()
@@ -112,9 +124,10 @@ public class MinionTests : World
         reva.AddComponent<Puppet>().OwningPlayer = Undead;
         reva.GetComponent<HealthComponent>().Alive = true;
         var commander = reva.AddComponent<PuppetCommander>();
-        commander.CommandBehaviour = Walker(1);
-        commander.MoveCommand = Walker(2);
-        commander.GrabItemCommand = Walker(3);
+        (commander.CommandBehaviour, commander.MoveCommand, commander.AttackMoveCommand) = (Move(1), Move(2), Attack(3, true, true));
+        (commander.GrabItemCommand, commander.AttackPuppetCommand) = (Asset<PickupItemChest>(), Attack(5, false, false));
+        ((PickupItemChest)commander.GrabItemCommand).PickupPriority = 4;
+        ((AttackTargets)commander.AttackPuppetCommand).RemoveWhenDone = true;
         var player = reva.AddComponent<PlayerController>();
         player.CursorPrefab = Prefab(cursor).GetComponent<PlayerCursor>();
         player.Marionette = Make("Body").AddComponent<PlayerMarionette>();
@@ -146,9 +159,77 @@ public class MinionTests : World
         Press(InputNames.GatherMinions);
         Assert.Same(minion, commander.SelectedController);
         Press(InputNames.CommandMinions);
+        Assert.Same(commander.AttackMoveCommand, minion.CurrentBehaviour);
+        Run(1f);
+        Assert.True(minion.transform.position.magnitude < 1);
         Assert.Same(commander.MoveCommand, minion.CurrentBehaviour);
+    }
+
+    [Fact]
+    public void AnAttackMoveAttacksTheEnemyItMeetsOnTheWay()
+    {
+        Managers();
+        var minion = Minion(new Vector3(3, 0, 4));
+        var enemy = Enemy(new Vector3(2, 0, -1));
+        var commander = Reva();
+        Press(InputNames.GatherMinions);
+        Press(InputNames.CommandMinions, 1, 0.3f);
+        Assert.Same(commander.AttackMoveCommand, minion.CurrentBehaviour);
+        Run(1f);
+        Assert.Same(enemy.Puppet, minion.state.TargetCharacter);
+        Assert.InRange(enemy.Puppet.Health.CurrentHealth, 1, 9);
+    }
+
+    [Fact]
+    public void ASpawnedPuppetAttacksAnEnemyThatComesWithinItsRadius()
+    {
+        Managers();
+        var go = Make("Spawner");
+        go.AddComponent<HealthComponent>().Alive = true;
+        var spawner = go.AddComponent<Spawner>();
+        (spawner.SpawnLocation, spawner.SpawnSoul, spawner.SpawnFaction, spawner.AttackBehaviour, spawner.MaxSpawnedUnits) = (go.transform, Bones(), Villagers, Attack(1, true, false), 1);
+        Activate(go);
+        var minion = Minion(new Vector3(5, 0, 0));
+        Host.Run(61, 0.1f);
+        minion.StartMoveTowards(new Vector3(2, 0, 0));
+        Run(1f);
+        Assert.InRange(minion.Puppet.Health.CurrentHealth, 1, 9);
+    }
+
+    [Fact]
+    public void AttacksGoToValidLivingTargetsInSightWithinTheRadiusAndAnOrderEndsWithItsTarget()
+    {
+        Managers();
+        var minion = Minion(Vector3.zero);
+        var friend = Minion(new Vector3(1, 0, 0));
+        Enemy(new Vector3(0, 0, 1)).Puppet.Health.Kill();
+        Enemy(new Vector3(4, 0, 0));
+        var wall = Make("Wall");
+        (wall.layer, wall.transform.position) = (3, new Vector3(-1, 0, 0));
+        Activate(wall).AddComponent<BoxCollider>();
+        Enemy(new Vector3(-2, 0, 0));
+        var search = Attack(1, true, false);
+        minion.AddBehaviour(search);
+        minion.ReevaluateBehaviour();
+        Assert.Null(minion.CurrentBehaviour);
+        Enemy(new Vector3(0, 0, -2.5f));
+        var near = Enemy(new Vector3(0, 0, -2));
+        minion.ReevaluateBehaviour();
+        Assert.Same(near.Puppet, minion.state.TargetCharacter);
+
+        minion.RemoveBehaviour(search);
+        var order = Attack(2, false, false);
+        order.RemoveWhenDone = true;
+        minion.AddBehaviour(order);
+        minion.state.TargetCharacter = friend.Puppet;
+        minion.ReevaluateBehaviour();
         Run(0.5f);
-        Assert.True(minion.transform.position.magnitude < 3);
+        Assert.Equal((order, 10f), (minion.CurrentBehaviour, friend.Puppet.Health.CurrentHealth));
+        friend.Puppet.Health.Kill();
+        minion.ReevaluateBehaviour();
+        minion.state.TargetCharacter = near.Puppet;
+        minion.ReevaluateBehaviour();
+        Assert.Null(minion.CurrentBehaviour);
     }
 
     [Fact]
@@ -186,36 +267,41 @@ public class MinionTests : World
         Assert.Contains(Object.FindObjectsOfType<ItemChest>(), c => c.ContainingItem == worn);
         Assert.Same(chest, minion.state.TargetItemChest);
         Assert.Same(commander.GrabItemCommand, minion.CurrentBehaviour);
+        Run(1f);
+        Assert.False(chest);
+        Assert.Contains(chest.ContainingItem, minion.Puppet.State.EquippedItems);
+        Assert.Same(commander.CommandBehaviour, minion.CurrentBehaviour);
     }
 
     [Fact]
-    public void TheHighestBehaviourCarriesValuedItemsToTheNearestDropAndIsRemovedAfter()
+    public void AMinionCarriesItsBonesToTheNearestDropWhereTheSkeletonizerEatsThem()
     {
         var m = Managers();
         m.AddComponent<LoadingScreen>().Panel = Make("Panel", m.transform);
-        var drops = m.AddComponent<MapData>().DropResourceLocation;
-        drops.Add(Make("Far", m.transform).transform);
-        drops.Add(Make("Near", m.transform).transform);
-        drops[0].position = new Vector3(-8, 0, 0);
-        drops[1].position = new Vector3(4, 0, 0);
-        var gold = Gear(EquipmentSlot.Side);
-        var minion = Minion(Vector3.zero, 0, Gear(), gold);
+        var far = Make("Far", m.transform).transform;
+        far.position = new Vector3(-8, 0, 0);
+        m.AddComponent<MapData>().DropResourceLocation.Add(far);
+        var (bone, sack) = (Gear(EquipmentSlot.Side), Gear(EquipmentSlot.Tail));
+        var go = Make("Skeletonizer");
+        go.transform.position = new Vector3(4, 0, 0);
+        var skeletonizer = go.AddComponent<Skeletonizer>();
+        (skeletonizer.SpawnPosition, skeletonizer.SpawnSoul, skeletonizer.SpawnFaction) = (go.transform, Bones(), Undead);
+        (skeletonizer.BoneItem, skeletonizer.StartingItem, skeletonizer.Mask) = (bone, Gear(), 2);
+        Activate(go);
         var drop = Asset<DropResourceItems>();
-        drop.ItemEvaluator = Asset<SideItems>();
+        drop.ItemEvaluator = Asset<GetResourceItems>();
+        ((GetResourceItems)drop.ItemEvaluator).ResourceItems = new IItem[] { bone };
         drop.ReturnItemPriority = 5;
-        drop.RemoveAfterPickup = true;
-        var idle = Walker(1);
-        minion.AddBehaviour(idle);
-        minion.AddBehaviour(drop);
-        Run(0.1f);
-        Assert.Same(drop, minion.CurrentBehaviour);
+        sack.AddedStrategies = new IAIBehaviour[] { drop };
+        var minion = Minion(Vector3.zero, 0, Gear(), sack, bone);
         Run(1.5f);
-        Assert.Equal(EquipmentSlot.Head, Assert.Single(minion.Puppet.State.EquippedItems).EquipmentSlot);
-        var chest = System.Array.Find(Object.FindObjectsOfType<ItemChest>(), c => c.ContainingItem == gold);
-        Assert.True((chest.transform.position - drops[1].position).magnitude <= 1);
-        minion.Puppet.AddItem(Gear(EquipmentSlot.Side));
+        Assert.DoesNotContain(bone, minion.Puppet.State.EquippedItems);
+        Assert.Empty(Object.FindObjectsOfType<ItemChest>());
+        Assert.Equal(2, Object.FindObjectsOfType<AIController>().Length);
+        minion.Puppet.RemoveItem(sack);
+        minion.Puppet.AddItem(bone);
         minion.ReevaluateBehaviour();
-        Assert.Same(idle, minion.CurrentBehaviour);
+        Assert.Null(minion.CurrentBehaviour);
     }
 
     [Fact]

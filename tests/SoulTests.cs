@@ -5,13 +5,11 @@ using Xunit;
 
 public class SoulTests : World
 {
-    class Goal : IAIBehaviour
+    static MoveToPosition Goal()
     {
-        public override void ExecuteStrategy(AIController c) { }
-        public override int GetPriority(AIController c) => 1;
-        public override string GetDebugDescription(AIController c) => "";
-        public override bool ShouldRemove(AIController c) => false;
-        public override Sprite GetSprite(AIController c) => null;
+        var goal = ScriptableObject.CreateInstance<MoveToPosition>();
+        goal.MovePriority = 1;
+        return goal;
     }
 
     static Soul Scene(GameObject body = null)
@@ -53,7 +51,7 @@ public class SoulTests : World
     public void SpawnPointSpawnsTheLeveledSoulWithItsValues()
     {
         var soul = Scene();
-        var (faction, low, high, skill, goal, pool) = (Asset<Faction>(), Asset<EquipmentItem>(), Asset<EquipmentItem>(), Asset<InteractWith>(), Asset<Goal>(), Asset<SoulNamepool>());
+        var (faction, low, high, skill, goal, pool) = (Asset<Faction>(), Asset<EquipmentItem>(), Asset<EquipmentItem>(), Asset<InteractWith>(), Goal(), Asset<SoulNamepool>());
         var items = Asset<LeveledList>();
         items.Items = new[] { new LeveledListItem { Item = low, RequiredLevel = 1 }, new LeveledListItem { Item = high, RequiredLevel = 2 } };
         (pool.PreName, pool.FirstName, pool.LastName, pool.PostName) = (new[] { "Sir " }, new[] { "Bo" }, new[] { "nes" }, new[] { "" });
@@ -144,7 +142,7 @@ public class SoulTests : World
         var go = Make("Spawner");
         go.AddComponent<HealthComponent>().Alive = true;
         var spawner = go.AddComponent<Spawner>();
-        (spawner.SpawnLocation, spawner.SpawnSoul, spawner.AttackBehaviour, spawner.MaxSpawnedUnits) = (go.transform, soul, Asset<Goal>(), 2);
+        (spawner.SpawnLocation, spawner.SpawnSoul, spawner.AttackBehaviour, spawner.MaxSpawnedUnits) = (go.transform, soul, Goal(), 2);
         Activate(go);
         var root = PuppetManager.Instance.CharactersRoot;
         System.Func<float, int> after = s => { Host.Run(s, 0.1f); return root.GetComponentsInChildren<Puppet>().Length; };
