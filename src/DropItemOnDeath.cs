@@ -18,21 +18,10 @@ public class DropItemOnDeath : MonoBehaviour
         Health.OnKilled += Killed;
     }
 
-    void OnDestroy()
-    {
-        if (Health)
-        {
-            Health.OnKilled -= Killed;
-        }
-    }
-
     void Killed(float ResultingDamage, DamagePayload Damage, HealthComponent HealthComponent)
     {
         Health.OnKilled -= Killed;
 
-        if (DropItem)
-        {
-            PuppetManager.Instance.SpawnItemChest(DropItem, Puppet.Origin.position, Puppet.Origin.rotation, true);
-        }
+        PuppetManager.Instance.SpawnItemChest(DropItem, Puppet.Origin.position, Puppet.Origin.rotation, true);
     }
 }

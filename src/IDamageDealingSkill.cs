@@ -15,16 +15,8 @@ public class IDamageDealingSkill : ISkill
         ApplySkillEffect(payload);
     }
 
-    /// <summary>
-    /// The target may have died since the cast began; then nothing happens.
-    /// </summary>
     public override void ApplySkillEffect(SkillPayload payload)
     {
-        if (!payload.Target || !payload.Target.Health.Alive)
-        {
-            return;
-        }
-
         AttachHitArt(payload);
 
         payload.Target.Health.DealDamage(new DamagePayload
@@ -35,16 +27,10 @@ public class IDamageDealingSkill : ISkill
     }
 
     /// <summary>
-    /// Damage per second when cast as often as the cooldown allows; a skill without cooldown counts
-    /// as one hit per second.
+    /// Damage per second when cast as often as the cooldown allows.
     /// </summary>
     public Elements CalculateDPS()
     {
-        if (CooldownTime <= 0f)
-        {
-            return Damage;
-        }
-
         return Damage / CooldownTime;
     }
 

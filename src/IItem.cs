@@ -51,10 +51,7 @@ public abstract class IItem : ScriptableObject
 
         foreach (IItem item in items)
         {
-            if (item)
-            {
-                names.Add(item.name);
-            }
+            names.Add(item.name);
         }
 
         return names.ToArray();
@@ -65,11 +62,6 @@ public abstract class IItem : ScriptableObject
     /// </summary>
     public static void FillWithItems(ICollection<IItem> items, string[] names)
     {
-        if (names == null)
-        {
-            return;
-        }
-
         Dictionary<string, IItem> loaded = new Dictionary<string, IItem>();
         foreach (IItem item in Resources.FindObjectsOfTypeAll<IItem>())
         {

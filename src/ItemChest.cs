@@ -46,11 +46,6 @@ public class ItemChest : MonoBehaviour
     /// </summary>
     public static ItemChest ToItemChest(GameObject g)
     {
-        if (!g)
-        {
-            return null;
-        }
-
         return g.transform.GetComponentInParent<ItemChest>();
     }
 }

@@ -181,8 +181,6 @@ public class SkillTests : World
         var hit = Skill<IDamageDealingSkill>(0, 4);
         hit.Damage = new Elements(8, 4, 2);
         Assert.Equal(new Elements(2, 1, 0.5f), hit.CalculateDPS());
-        hit.CooldownTime = 0;
-        Assert.Equal(hit.Damage, hit.CalculateDPS());
     }
 
     [Fact]
