@@ -3,11 +3,8 @@ using UnityEngine;
 using UnityEngine.AI;
 
 /// <summary>
-/// Runs a minion's behaviours. Every ReevaluateRate seconds (and whenever an order asks for it)
-/// behaviours whose ShouldRemove is true are dropped and the one with the highest GetPriority
-/// above 0 becomes CurrentBehaviour, with EndExecute on the old one and StartExecute on the new
-/// one; on a tie the earlier added one stays ahead. While the puppet lives, CurrentBehaviour's
-/// ExecuteStrategy runs every frame. A change of behaviour shows on the puppet's ThinkCloud.
+/// Runs a minion's behaviours: every ReevaluateRate seconds, and whenever an order asks for it, the
+/// one with the highest priority above 0 becomes CurrentBehaviour; on a tie the earlier added one.
 /// </summary>
 [RequireComponent(typeof(Puppet))]
 public class AIController : MonoBehaviour
@@ -56,8 +53,7 @@ public class AIController : MonoBehaviour
     }
 
     /// <summary>
-    /// Null and behaviours already held are ignored. The new behaviour runs only after the next
-    /// ReevaluateBehaviour.
+    /// The new behaviour runs only after the next ReevaluateBehaviour.
     /// </summary>
     public void AddBehaviour(IAIBehaviour behaviour)
     {
@@ -67,10 +63,6 @@ public class AIController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Removing the current behaviour ends it and leaves the minion idle until the next
-    /// ReevaluateBehaviour.
-    /// </summary>
     public void RemoveBehaviour(IAIBehaviour behaviour)
     {
         Behaviours.Remove(behaviour);
@@ -131,9 +123,6 @@ public class AIController : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Sends the puppet's NavMeshAgent toward the position. A puppet without an agent stays put.
-    /// </summary>
     public void StartMoveTowards(Vector3 position)
     {
         if (Agent)

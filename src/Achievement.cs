@@ -10,13 +10,6 @@ public class Achievement : ScriptableObject
     public string DisplayDescription;
     public int GamejoltThrophyID;
 
-    /// <summary>
-    /// Whether the achievement is unlocked.
-    /// </summary>
     public bool Achieved;
-
-    /// <summary>
-    /// True once Achieved has been read from the Game Jolt server.
-    /// </summary>
     public bool Updated;
 }

@@ -5,10 +5,6 @@ using DunGen;
 /// </summary>
 public static class CalculateDungeonData
 {
-    /// <summary>
-    /// How many rooms the tile lies from the start room: along the main path, plus along its branch
-    /// for a tile off the main path. The start room is 0.
-    /// </summary>
     public static int CalculateDepth(Tile tile)
     {
         return tile.Placement.PathDepth + tile.Placement.BranchDepth;

@@ -8,10 +8,6 @@ public class ControllerMapData : ScriptableObject
 {
     public IControllerMap KeyboardMap;
 
-    /// <summary>
-    /// Hands keybind on to the map, which shows the binding of the first of the controllers that
-    /// has one.
-    /// </summary>
     public void SetKeybindImage(KeybindImage keybind, Player player, Controller[] controllers)
     {
         // Keybinds that start before the ControllerMapManager's first Update get no controllers;

@@ -9,9 +9,6 @@ public class DiscordController : MonoBehaviour
 {
     public static DiscordController Instance;
 
-    /// <summary>
-    /// The application's id from Discord's developer portal.
-    /// </summary>
     public string ApplicationID;
 
     DiscordRpcClient Client;

@@ -26,9 +26,6 @@ public class IDamageDealingSkill : ISkill
         });
     }
 
-    /// <summary>
-    /// Damage per second when cast as often as the cooldown allows.
-    /// </summary>
     public Elements CalculateDPS()
     {
         return Damage / CooldownTime;

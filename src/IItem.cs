@@ -28,14 +28,8 @@ public abstract class IItem : ScriptableObject
     public abstract void RemoteFromPuppet(Puppet Puppet);
     public abstract string GetDescription();
 
-    /// <summary>
-    /// The model an item chest holding this item shows, or null.
-    /// </summary>
     public abstract GameObject ItemChestModel();
 
-    /// <summary>
-    /// The item to hand out for this level. A plain item is itself; lists pick one of theirs.
-    /// </summary>
     public virtual IItem ConcretizeItem(int Level = 0, bool AllowNothing = false)
     {
         return this;
@@ -57,9 +51,6 @@ public abstract class IItem : ScriptableObject
         return names.ToArray();
     }
 
-    /// <summary>
-    /// Adds the loaded item asset of each name to items. Names with no such asset are skipped.
-    /// </summary>
     public static void FillWithItems(ICollection<IItem> items, string[] names)
     {
         Dictionary<string, IItem> loaded = new Dictionary<string, IItem>();

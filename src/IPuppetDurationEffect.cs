@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// An effect that lasts Duration seconds: the instance counts its time down on every tick and the
-/// effect takes itself off through RemoteFromPuppet when it runs out, so whatever a subclass adds
-/// in AttachToPuppet it takes back there.
+/// An effect that takes itself off through RemoteFromPuppet after Duration seconds, so whatever a
+/// subclass adds in AttachToPuppet it takes back there.
 /// </summary>
 public abstract class IPuppetDurationEffect : IPuppetEffect
 {

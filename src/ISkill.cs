@@ -39,9 +39,6 @@ public abstract class ISkill : ScriptableObject
     public abstract void StartSkillEffect(SkillPayload payload);
     public abstract void ApplySkillEffect(SkillPayload payload);
 
-    /// <summary>
-    /// Starts the cooldown and tells the target it is being targeted.
-    /// </summary>
     public virtual void StartUseSkill(SkillPayload payload)
     {
         payload.Caster.State.SkillCooldowns[GetInstanceID()] = CooldownTime;
@@ -69,9 +66,6 @@ public abstract class ISkill : ScriptableObject
     {
     }
 
-    /// <summary>
-    /// Seconds of cooldown left for this puppet, never below 0.
-    /// </summary>
     public float GetCooldown(Puppet puppet)
     {
         float cooldown;
@@ -88,9 +82,6 @@ public abstract class ISkill : ScriptableObject
         return GetCooldown(Caster) <= 0f;
     }
 
-    /// <summary>
-    /// Puts a copy of HitArt on the target.
-    /// </summary>
     public void AttachHitArt(SkillPayload payload)
     {
         if (HitArt)

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A chest lying in the level with one item in it. It shows the item's chest model, and a puppet
-/// that picks it up takes the item; then the chest goes.
+/// A chest lying in the level with one item in it.
 /// </summary>
 public class ItemChest : MonoBehaviour
 {
@@ -41,9 +40,6 @@ public class ItemChest : MonoBehaviour
         Destroy(gameObject);
     }
 
-    /// <summary>
-    /// The chest on this object or on one of its parents, or null.
-    /// </summary>
     public static ItemChest ToItemChest(GameObject g)
     {
         return g.transform.GetComponentInParent<ItemChest>();

@@ -11,7 +11,6 @@ public class ItemDispenser : MonoBehaviour
 
     public void StartSpawning()
     {
-        // The first chest comes one interval after the start.
         InvokeRepeating("SpawnItem", SpawnInterval, SpawnInterval);
     }
 

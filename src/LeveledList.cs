@@ -3,11 +3,9 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 
 /// <summary>
-/// An item that stands for one of its entries. ConcretizeItem picks at random among the allowed
-/// entries at the highest RequiredLevel not above the asked level, like LeveledSoul; e.g. levels
-/// 1, 3, 3, 5 asked for level 4 choose between the two level-3 entries. An entry without an item
-/// means "nothing" and is only chosen when AllowNothing is set. Nested lists resolve with the same
-/// level. The result is null when nothing is allowed.
+/// An item that stands for one of its entries, picked at random among those at the highest
+/// RequiredLevel not above the asked level. An entry without an item means "nothing" and is only
+/// chosen when AllowNothing is set.
 /// </summary>
 public class LeveledList : IItem
 {
@@ -49,17 +47,11 @@ public class LeveledList : IItem
         return selected.Item.ConcretizeItem(Level, AllowNothing);
     }
 
-    /// <summary>
-    /// ClosestMinLevel is the highest RequiredLevel not above MaxLevel among all entries.
-    /// </summary>
     protected virtual bool IsAllowedItem(LeveledListItem item, int MaxLevel, int ClosestMinLevel)
     {
         return item.RequiredLevel <= MaxLevel && item.RequiredLevel >= ClosestMinLevel;
     }
 
-    /// <summary>
-    /// A list is never held itself: the puppet gets one of its items instead.
-    /// </summary>
     public override void AttachToPuppet(Puppet Puppet)
     {
         IItem item = ConcretizeItem();

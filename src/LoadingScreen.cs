@@ -8,10 +8,6 @@ using UnityEngine.UI;
 public class LoadingScreen : MonoBehaviour
 {
     public GameObject Panel;
-
-    /// <summary>
-    /// Names what is being loaded right now.
-    /// </summary>
     public Text Subtext;
 
     public void Show()

@@ -12,25 +12,15 @@ public class MapData : MonoBehaviour
 
     public Scenario Scenario;
 
-    /// <summary>
-    /// How the map is turned towards the camera; billboards and think clouds take it on.
-    /// </summary>
     public Quaternion MapRotationQuart = Quaternion.identity;
-
-    /// <summary>
-    /// Height of one floor, for counting floors between puppets.
-    /// </summary>
     public float FloorHeight = 3f;
 
     /// <summary>
-    /// Places to flee to and places to bring resources to. Structures add and remove themselves.
+    /// Structures add and remove themselves.
     /// </summary>
     public List<Transform> FleePosition = new List<Transform>();
     public List<Transform> DropResourceLocation = new List<Transform>();
 
-    /// <summary>
-    /// Depth of the deepest tile of the dungeon, 0 without tiles.
-    /// </summary>
     public int MaxDepth { get; private set; }
 
     void Awake()

@@ -1,5 +1,5 @@
 /// <summary>
-/// Events of the map that EventManager broadcasts. Nothing raises one yet.
+/// Events of the map that EventManager broadcasts.
 /// </summary>
 public enum MapEvents
 {

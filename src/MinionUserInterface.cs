@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Overlay of one minion: its health bar follows the minion's health, and the overlay goes when
-/// the minion does.
+/// Overlay of one minion, showing its health.
 /// </summary>
 public class MinionUserInterface : MonoBehaviour
 {

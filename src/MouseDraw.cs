@@ -7,17 +7,11 @@ using UnityEngine;
 /// </summary>
 public class MouseDraw : MonoBehaviour
 {
-    /// <summary>
-    /// Fewer recorded points than this count as no gesture at all.
-    /// </summary>
     const int MinimumPoints = 8;
 
     List<Vector3> Points = new List<Vector3>();
     bool Drawing;
 
-    /// <summary>
-    /// Starts a new path at the cursor's current position.
-    /// </summary>
     public void StartDrawning()
     {
         Points.Clear();
@@ -25,9 +19,6 @@ public class MouseDraw : MonoBehaviour
         Drawing = true;
     }
 
-    /// <summary>
-    /// Stops recording. The path is kept until the next StartDrawning.
-    /// </summary>
     public void StopDrawing()
     {
         Drawing = false;
@@ -37,7 +28,6 @@ public class MouseDraw : MonoBehaviour
     {
         if (Drawing)
         {
-            // A cursor standing still adds no point.
             Vector3 position = transform.position;
             if ((position - Points[Points.Count - 1]).magnitude > 0f)
             {
@@ -46,21 +36,14 @@ public class MouseDraw : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The centre of the recorded path.
-    /// </summary>
     public Vector3 MiddlePoint()
     {
         return Centroid(0);
     }
 
     /// <summary>
-    /// From 0 to 1, how closely the last loop of the path is one closed circle. Only the last
-    /// 360 degrees drawn count, so circling on keeps the value up. It multiplies three parts:
-    /// roundness (1 minus the mean deviation of the distances to the centre, relative to the mean
-    /// radius), coverage (the angle swept around the centre, out of 360 degrees) and closure (1
-    /// minus how far the loop's end lands from its first stroke, relative to its diameter). A
-    /// path too short gives 0.
+    /// From 0 to 1, how closely the path is one closed circle. Only the last 360 degrees drawn
+    /// count, so circling on keeps the value up.
     /// </summary>
     public float CircleGestureSimilarity()
     {
@@ -69,7 +52,6 @@ public class MouseDraw : MonoBehaviour
             return 0f;
         }
 
-        // The loop is found around the centre of the whole path, then measured around its own.
         int start = LastLoopStart(Centroid(0));
         if (Points.Count - start < MinimumPoints)
         {
@@ -103,10 +85,6 @@ public class MouseDraw : MonoBehaviour
         return roundness * coverage * closure;
     }
 
-    /// <summary>
-    /// Walks back from the last point until a full turn around centre is swept and returns where
-    /// that turn starts, or 0 when the whole path turns less.
-    /// </summary>
     int LastLoopStart(Vector3 centre)
     {
         float swept = 0f;
@@ -121,9 +99,6 @@ public class MouseDraw : MonoBehaviour
         return 0;
     }
 
-    /// <summary>
-    /// Signed degrees swept around centre from point first to point last.
-    /// </summary>
     float SweptAngle(Vector3 centre, int first, int last)
     {
         float swept = 0f;
@@ -134,9 +109,6 @@ public class MouseDraw : MonoBehaviour
         return swept;
     }
 
-    /// <summary>
-    /// Signed degrees, within -180 to 180, turned around centre going from a to b.
-    /// </summary>
     static float AngleStep(Vector3 centre, Vector3 a, Vector3 b)
     {
         float from = Mathf.Atan2(a.z - centre.z, a.x - centre.x) * Mathf.Rad2Deg;
@@ -160,9 +132,6 @@ public class MouseDraw : MonoBehaviour
         return difference.magnitude;
     }
 
-    /// <summary>
-    /// Distance on the ground plane from point to the segment from a to b.
-    /// </summary>
     static float FlatDistanceToSegment(Vector3 point, Vector3 a, Vector3 b)
     {
         Vector3 segment = b - a;

@@ -8,9 +8,6 @@ public class ScenarioManagerData : ScriptableObject
     public Scenario[] Scenarios;
     public Scenario[] StartUnlockedScenarios;
 
-    /// <summary>
-    /// Returns the scenario with that ScenarioID, or null when none has it.
-    /// </summary>
     public Scenario GetScenario(int id)
     {
         foreach (Scenario scenario in Scenarios)

@@ -5,9 +5,6 @@ using UnityEngine;
 /// </summary>
 public class SceneLoaderData : ScriptableObject
 {
-    /// <summary>
-    /// Prefab carrying a LoadingScreen.
-    /// </summary>
     public GameObject LoadingScreenUI;
 
     /// <summary>
