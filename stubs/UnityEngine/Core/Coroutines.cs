@@ -33,7 +33,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A running coroutine; yield it from another coroutine to wait until it has finished.</summary>
+    /// <summary>A running coroutine.</summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal enum WaitKind
@@ -41,8 +41,7 @@ namespace UnityEngine
             NextFrame,
             Seconds,
             RealSeconds,
-            EndOfFrame,
-            Other
+            EndOfFrame
         }
 
         internal readonly MonoBehaviour Owner;
@@ -51,7 +50,6 @@ namespace UnityEngine
         internal WaitKind Wait;
         internal double Until;
         internal int YieldFrame;
-        internal Coroutine WaitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {

@@ -143,10 +143,6 @@ namespace UnityEngine
                 {
                     ready = Time.hostUnscaledTime + TimeEpsilon >= co.Until;
                 }
-                else if (co.Wait == Coroutine.WaitKind.Other)
-                {
-                    ready = co.WaitFor.Done;
-                }
                 else
                 {
                     ready = true;
@@ -206,15 +202,6 @@ namespace UnityEngine
                 else if (yielded is WaitForEndOfFrame)
                 {
                     co.Wait = Coroutine.WaitKind.EndOfFrame;
-                }
-                else if (yielded is Coroutine)
-                {
-                    if (((Coroutine)yielded).Done)
-                    {
-                        continue;
-                    }
-                    co.Wait = Coroutine.WaitKind.Other;
-                    co.WaitFor = (Coroutine)yielded;
                 }
                 else if (yielded is IEnumerator)
                 {
