@@ -22,36 +22,26 @@ namespace UnityEngine
 
     public sealed class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     public sealed class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-
         public TooltipAttribute(string tooltip)
         {
-            this.tooltip = tooltip;
         }
     }
 
     public sealed class MultilineAttribute : PropertyAttribute
     {
-        public readonly int lines;
-
         public MultilineAttribute()
         {
-            lines = 3;
         }
 
         public MultilineAttribute(int lines)
         {
-            this.lines = lines;
         }
     }
 
