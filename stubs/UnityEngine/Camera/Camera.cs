@@ -17,9 +17,9 @@ namespace UnityEngine
         /// <summary>Vertical field of view in degrees.</summary>
         public float fieldOfView { get; set; } = 60f;
 
-        public float nearClipPlane { get; set; } = 0.3f;
+        public float nearClipPlane { get; } = 0.3f;
 
-        public float farClipPlane { get; set; } = 1000f;
+        public float farClipPlane { get; } = 1000f;
 
         /// <summary>Width divided by height, from the Screen.</summary>
         public float aspect

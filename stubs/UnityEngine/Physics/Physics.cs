@@ -29,7 +29,7 @@ namespace UnityEngine
                 if (EnterBox(c.bounds, ray.origin, ray.direction, out distance, out normal) && distance <= nearest)
                 {
                     nearest = distance;
-                    hitInfo = new RaycastHit(ray.GetPoint(distance), normal, distance, c);
+                    hitInfo = new RaycastHit(ray.GetPoint(distance), normal, c);
                     found = true;
                 }
             }

@@ -3,11 +3,10 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
+        internal RaycastHit(Vector3 point, Vector3 normal, Collider collider)
         {
             this.point = point;
             this.normal = normal;
-            this.distance = distance;
             this.collider = collider;
         }
 
@@ -15,8 +14,6 @@ namespace UnityEngine
 
         /// <summary>The outward normal of the box face that was hit.</summary>
         public Vector3 normal { get; }
-
-        public float distance { get; }
 
         public Collider collider { get; }
     }
