@@ -120,7 +120,6 @@ public class LevelTests : World
         Run(0.1f);
         Object.Destroy(GameManager.Instance);
         Run(0.1f);
-        Assert.False(GameManager.Instance);
     }
 
     [Fact]

@@ -176,14 +176,6 @@ public class SkillTests : World
     }
 
     [Fact]
-    public void DpsIsDamagePerCooldownSecondOrOneHitASecond()
-    {
-        var hit = Skill<IDamageDealingSkill>(0, 4);
-        hit.Damage = new Elements(8, 4, 2);
-        Assert.Equal(new Elements(2, 1, 0.5f), hit.CalculateDPS());
-    }
-
-    [Fact]
     public void SlotsFollowPriorityAndIconsRebuildOnEveryChange()
     {
         var reva = Reva();

@@ -1,3 +1,4 @@
+using System.Reflection;
 using DiscordRPC;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -103,7 +104,7 @@ public class SoundTests : World
         discord.AddComponent<DiscordController>().ApplicationID = "1";
         discord.AddComponent<DiscordIntegration>().PlayerFaction = player;
         Activate(discord);
-        var presence = () => ((DiscordRpcClient)typeof(DiscordController).GetField("Client", (System.Reflection.BindingFlags)36).GetValue(DiscordController.Instance)).CurrentPresence;
+        var presence = () => ((DiscordRpcClient)typeof(DiscordController).GetField("Client", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(DiscordController.Instance)).CurrentPresence;
         Puppet Spawn(Faction f, Soul soul)
         {
             var puppet = Make("Puppet").AddComponent<Puppet>();
