@@ -28,14 +28,8 @@ public abstract class IItem : ScriptableObject
     public abstract void RemoteFromPuppet(Puppet Puppet);
     public abstract string GetDescription();
 
-    /// <summary>
-    /// The model an item chest holding this item shows, or null.
-    /// </summary>
     public abstract GameObject ItemChestModel();
 
-    /// <summary>
-    /// The item to hand out for this level. A plain item is itself; lists pick one of theirs.
-    /// </summary>
     public virtual IItem ConcretizeItem(int Level = 0, bool AllowNothing = false)
     {
         return this;
@@ -51,25 +45,14 @@ public abstract class IItem : ScriptableObject
 
         foreach (IItem item in items)
         {
-            if (item)
-            {
-                names.Add(item.name);
-            }
+            names.Add(item.name);
         }
 
         return names.ToArray();
     }
 
-    /// <summary>
-    /// Adds the loaded item asset of each name to items. Names with no such asset are skipped.
-    /// </summary>
     public static void FillWithItems(ICollection<IItem> items, string[] names)
     {
-        if (names == null)
-        {
-            return;
-        }
-
         Dictionary<string, IItem> loaded = new Dictionary<string, IItem>();
         foreach (IItem item in Resources.FindObjectsOfTypeAll<IItem>())
         {
