@@ -22,6 +22,7 @@ static class Level
     static InteractWith TalkTo;
     static DropResourceItems[] Commands;
     static GameObject Placeholder, EmptyIcon;
+    static MagicalWall BoneWall;
     static PlayerCursor CursorPrefab;
     static PlayerCameraRig RigPrefab;
     static IEffect ClickEffect;
@@ -141,6 +142,7 @@ static class Level
 
         ClickEffect = Prefab(Go("Click").AddComponent<IEffect>());
         Placeholder = Host.MakeAsset(Go("Placeholder art"));
+        BoneWall = Prefab(Go("Bone wall").AddComponent<MagicalWall>());
 
         var chest = Go("Chest", null, 0, 0, 0, Items);
         chest.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
@@ -324,7 +326,10 @@ static class Level
         player.UseSkill = TalkTo;
         player.ClickEffect = player.ItemClickEffect = ClickEffect;
         var summoner = go.AddComponent<PlayerSummoner>();
-        summoner.PlaceholderEffect = summoner.SpawnExplosion = summoner.Summonable = Placeholder;
+        summoner.PlaceholderEffect = summoner.SpawnExplosion = Placeholder;
+        summoner.Summonable = BoneWall.gameObject;
+        summoner.CircleClosenessTreshold = summoner.SummonTimeForEffect = 0.5f;
+        summoner.SummonTimeCompleted = 1f;
         var commander = go.AddComponent<PuppetCommander>();
         commander.CommandBehaviour = Commands[0];
         commander.MoveCommand = Commands[1];

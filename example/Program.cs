@@ -66,6 +66,17 @@ static class Program
         Host.Run(0.1f);
         Hold(InputNames.CastSpell2, 0.1f);
         Host.Run(1f);
+        Say("summon: hold telekinesis on the ground and draw a circle");
+        Vector3 middle = new Vector3(-1, 0, -3);
+        PointAt(middle + new Vector3(2, 0, 0));
+        Host.Run(0.1f);
+        Player.SetValue(InputNames.GrabObject, 1f);
+        for (int i = 0; i <= 150; i++)
+        {
+            PointAt(middle + 2 * new Vector3((float)Math.Cos(i * 0.1f), 0, (float)Math.Sin(i * 0.1f)));
+            Host.Step(0.02f);
+        }
+        Hold(InputNames.GrabObject, 0.1f);
 
         Console.WriteLine("\n--- Summary (read from the game's objects) ---");
         Console.WriteLine("Game state: " + GameManager.Instance.State + ", time " + Time.time.ToString("0.00") + " s");
@@ -77,6 +88,7 @@ static class Program
             + ", selected: " + reva.GetComponent<PuppetCommander>().SelectedControllers.Contains(ai)
             + ", behaviour: " + (ai.CurrentBehaviour ? ai.CurrentBehaviour.name : "none"));
         Console.WriteLine("Enemy " + enemy.Name + " at " + enemy.transform.position + ", " + Health(enemy));
+        Console.WriteLine("Summoned: " + string.Join(", ", Object.FindObjectsOfType<MagicalWall>().Select(w => w.name + " at " + w.transform.position)));
         Console.WriteLine("HUD: health orb " + Object.FindObjectOfType<HealthOrb>().OrbImage.fillAmount + ", skill icons "
             + Object.FindObjectsOfType<SkillIcon>().Length + ", minion icons " + Object.FindObjectsOfType<PuppetIcon>().Length);
 

@@ -344,7 +344,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Hold to carry: the object is picked up on press and dropped on release.
+    /// Hold to carry: the object is picked up on press and dropped on release. With nothing pickable
+    /// under the cursor, the press starts summoning and the release stops it.
     /// </summary>
     public void GrabObject()
     {
@@ -362,6 +363,14 @@ public class PlayerController : MonoBehaviour
             {
                 CursorGrabber.PickUp(pickable);
             }
+            else
+            {
+                Summoner.StartSummoning();
+            }
+        }
+        else if (InputPlayer.GetButtonUp("Telekinesis Spell") && Summoner.IsSummoning)
+        {
+            Summoner.StopSummoning();
         }
     }
 }

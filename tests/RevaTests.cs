@@ -285,4 +285,21 @@ public class RevaTests : World
         Assert.Equal(walls, Object.FindObjectsOfType<MagicalWall>());
         Assert.Empty(Object.FindObjectsOfType<PhysicalExplosion>());
     }
+
+    [Fact]
+    public void HeldGrabOnTheGroundSummonsACircleAtItsMiddleNotALine()
+    {
+        Build();
+        foreach (var circle in new[] { false, true })
+        {
+            Point(2, 0);
+            Set(GrabObject, 1);
+            Run(0.02f);
+            Draw(circle, () => !summoner.IsSummoning);
+            Set(GrabObject, 0);
+            Run(0.1f);
+            var wall = Object.FindObjectOfType<MagicalWall>();
+            Assert.Equal(circle, wall && new Vector2(wall.transform.position.x, wall.transform.position.z).magnitude < 1);
+        }
+    }
 }

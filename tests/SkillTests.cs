@@ -102,6 +102,7 @@ public class SkillTests : World
         pc.CharacterHitMask = 1 << 9;
         pc.CloseDistance = 2;
         pc.HoverEffect = Make("Hover", cursor.transform).AddComponent<ParticleSystem>();
+        cursor.AddComponent<MouseDraw>();
         var rig = Make("Rig");
         rig.AddComponent<PlayerCameraRig>().Camera = Make("Cam", rig.transform).AddComponent<CinemachineVirtualCamera>();
 
@@ -118,6 +119,8 @@ public class SkillTests : World
         controller.CursorPrefab = Prefab(cursor).GetComponent<PlayerCursor>();
         controller.Marionette = m;
         controller.UseSkill = Asset<InteractWith>();
+        var summoner = reva.gameObject.AddComponent<PlayerSummoner>();
+        (summoner.PlaceholderEffect, summoner.CircleClosenessTreshold) = (Prefab(Make("Placeholder")), 1);
         return reva;
     }
 
