@@ -157,6 +157,7 @@ public class PlayerController : MonoBehaviour
     /// Picks up at most one chest per frame. Healing is taken only when damaged. Equipment is taken
     /// only from the chest currently held by telekinesis, and only if it is usable and not already
     /// equipped. Every collider on ActivationLayers is expected to resolve to an ItemChest.
+    /// Healing is taken only from a chest whose CanAutoLoot is set, not from display chests.
     /// </summary>
     void ActivateItems()
     {
@@ -164,7 +165,7 @@ public class PlayerController : MonoBehaviour
         foreach (var item in items)
         {
             var chest = ItemChest.ToItemChest(item.gameObject);
-            if (Puppet.Health.IsDamaged)
+            if (Puppet.Health.IsDamaged && chest.CanAutoLoot)
             {
                 HealingItem healItem = chest.ContainingItem as HealingItem;
                 if (healItem)

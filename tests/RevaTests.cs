@@ -217,10 +217,10 @@ public class RevaTests : World
         }
     }
 
-    static Pickupable Chest(IItem item, float x)
+    static Pickupable Chest(IItem item, float x, bool auto = true)
     {
         var chest = New<BoxCollider>(null, Item).gameObject.AddComponent<ItemChest>();
-        chest.ContainingItem = item;
+        (chest.ContainingItem, chest.CanAutoLoot) = (item, auto);
         chest.transform.position = new Vector3(x, 1, 1);
         return chest.gameObject.AddComponent<Rigidbody>().gameObject.AddComponent<Pickupable>();
     }
@@ -234,6 +234,7 @@ public class RevaTests : World
         var mine = Asset<EquipmentItem>();
         mine.EquipmentType = EquipmentType.PlayerOnly;
         var healing = Chest(heal, -1);
+        var shelf = Chest(heal, -1.5f, false);
         var equipment = Chest(mine, 0);
         var same = Chest(mine, 0.5f);
         var minions = Chest(Asset<EquipmentItem>(), 1);
@@ -252,7 +253,7 @@ public class RevaTests : World
         Assert.Contains(mine, puppet.State.EquippedItems);
         Grabber.PickUp(same);
         Run(0.1f);
-        Assert.True(same && minions);
+        Assert.True(same && minions && shelf);
     }
 
     void Draw(bool circle, System.Func<bool> done)
