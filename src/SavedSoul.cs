@@ -38,6 +38,7 @@ public class SavedSoul : ISoul
 		{
 			var data = GamePersistentStateManager.Instance.SavedGame.SavedSouls[SaveHandle];
 			CustomSoul.Name = data.Name;
+			CustomSoul.RandomName = false;
 			CustomSoul.Items = data.Items.ToArray();
 		}
 	}

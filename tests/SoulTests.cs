@@ -99,7 +99,8 @@ public class SoulTests : World
         var soul = Scene(body);
         var (sword, shield, saved) = (Asset<EquipmentItem>(), Asset<EquipmentItem>(), Asset<SavedSoul>());
         (shield.EquipmentSlot, soul.Name, soul.Items) = (EquipmentSlot.Side, "Bob", new IItem[] { sword });
-        (saved.BaseSoul, saved.SaveHandle) = (soul, "hero");
+        (saved.BaseSoul, saved.SaveHandle, soul.RandomName, soul.Namepool) = (soul, "hero", true, Asset<SoulNamepool>());
+        soul.Namepool.PreName = soul.Namepool.FirstName = soul.Namepool.LastName = soul.Namepool.PostName = new[] { "Rex" };
 
         var custom = saved.ConcretizeSoul();
         Assert.Equal((false, "Bob"), (custom == soul, custom.Name));
@@ -111,6 +112,7 @@ public class SoulTests : World
 
         Assert.Equal((custom, "Rattles", "Bob", 1), (saved.ConcretizeSoul(1), custom.Name, soul.Name, soul.Items.Length));
         Assert.Equal(new IItem[] { sword, shield }, custom.Items);
+        Assert.Equal("Rattles", PuppetManager.Instance.SpawnFromSoul(saved, null, Vector3.zero, Quaternion.identity).Name);
     }
 
     [Fact]
