@@ -29,8 +29,8 @@ public class AchievementGUIContainer : MonoBehaviour
 
 	void OnEnable()
 	{
-		// Floor of count/PerPage: 25 achievements with 10 per page gives 2, so pages run 0..2.
-		MaxPages = Mathf.FloorToInt( (float)AchievementContainer.Instance.AllAchievements.Length / (float)PerPage );
+		// The number of pages less one: 20 achievements with 10 per page gives 1, so pages run 0..1.
+		MaxPages = Mathf.CeilToInt( (float)AchievementContainer.Instance.AllAchievements.Length / (float)PerPage ) - 1;
 		RebuildAchievements();
 	}
 

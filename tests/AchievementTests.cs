@@ -93,6 +93,16 @@ public class AchievementTests : World
     }
 
     [Fact]
+    public void NextFromTheLastFullPageStaysOnIt()
+    {
+        Build(2, 1);
+        gui.GoForwardPage();
+        gui.GoForwardPage();
+        Host.Step(0.02f);
+        Assert.Equal((1, 1), (gui.Page, Shown().Length));
+    }
+
+    [Fact]
     public void UnlockIsSkippedOnlyWhenTheServerConfirmedIt()
     {
         Build(3, 2);

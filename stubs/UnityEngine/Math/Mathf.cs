@@ -64,6 +64,11 @@ namespace UnityEngine
             return (int)Math.Floor(f);
         }
 
+        public static int CeilToInt(float f)
+        {
+            return (int)Math.Ceiling(f);
+        }
+
         /// <summary>Rounds to the nearest integer, halves to the even one (as Unity does).</summary>
         public static int RoundToInt(float f)
         {
