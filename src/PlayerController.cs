@@ -157,6 +157,7 @@ public class PlayerController : MonoBehaviour
     /// Picks up at most one chest per frame. Healing is taken only when damaged. Equipment is taken
     /// only from the chest currently held by telekinesis, and only if it is usable and not already
     /// equipped. Every collider on ActivationLayers is expected to resolve to an ItemChest.
+    /// Healing is taken only from a chest whose CanAutoLoot is set, not from display chests.
     /// </summary>
     void ActivateItems()
     {
@@ -164,7 +165,7 @@ public class PlayerController : MonoBehaviour
         foreach (var item in items)
         {
             var chest = ItemChest.ToItemChest(item.gameObject);
-            if (Puppet.Health.IsDamaged)
+            if (Puppet.Health.IsDamaged && chest.CanAutoLoot)
             {
                 HealingItem healItem = chest.ContainingItem as HealingItem;
                 if (healItem)
@@ -344,7 +345,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Hold to carry: the object is picked up on press and dropped on release.
+    /// Hold to carry: the object is picked up on press and dropped on release. With nothing pickable
+    /// under the cursor, the press starts summoning and the release stops it.
     /// </summary>
     public void GrabObject()
     {
@@ -362,6 +364,14 @@ public class PlayerController : MonoBehaviour
             {
                 CursorGrabber.PickUp(pickable);
             }
+            else
+            {
+                Summoner.StartSummoning();
+            }
+        }
+        else if (InputPlayer.GetButtonUp("Telekinesis Spell") && Summoner.IsSummoning)
+        {
+            Summoner.StopSummoning();
         }
     }
 }

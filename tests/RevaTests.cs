@@ -217,10 +217,10 @@ public class RevaTests : World
         }
     }
 
-    static Pickupable Chest(IItem item, float x)
+    static Pickupable Chest(IItem item, float x, bool auto = true)
     {
         var chest = New<BoxCollider>(null, Item).gameObject.AddComponent<ItemChest>();
-        chest.ContainingItem = item;
+        (chest.ContainingItem, chest.CanAutoLoot) = (item, auto);
         chest.transform.position = new Vector3(x, 1, 1);
         return chest.gameObject.AddComponent<Rigidbody>().gameObject.AddComponent<Pickupable>();
     }
@@ -234,6 +234,7 @@ public class RevaTests : World
         var mine = Asset<EquipmentItem>();
         mine.EquipmentType = EquipmentType.PlayerOnly;
         var healing = Chest(heal, -1);
+        var shelf = Chest(heal, -1.5f, false);
         var equipment = Chest(mine, 0);
         var same = Chest(mine, 0.5f);
         var minions = Chest(Asset<EquipmentItem>(), 1);
@@ -252,7 +253,7 @@ public class RevaTests : World
         Assert.Contains(mine, puppet.State.EquippedItems);
         Grabber.PickUp(same);
         Run(0.1f);
-        Assert.True(same && minions);
+        Assert.True(same && minions && shelf);
     }
 
     void Draw(bool circle, System.Func<bool> done)
@@ -284,5 +285,22 @@ public class RevaTests : World
         Assert.False(summoner.IsSummoning);
         Assert.Equal(walls, Object.FindObjectsOfType<MagicalWall>());
         Assert.Empty(Object.FindObjectsOfType<PhysicalExplosion>());
+    }
+
+    [Fact]
+    public void HeldGrabOnTheGroundSummonsACircleAtItsMiddleNotALine()
+    {
+        Build();
+        foreach (var circle in new[] { false, true })
+        {
+            Point(2, 0);
+            Set(GrabObject, 1);
+            Run(0.02f);
+            Draw(circle, () => !summoner.IsSummoning);
+            Set(GrabObject, 0);
+            Run(0.1f);
+            var wall = Object.FindObjectOfType<MagicalWall>();
+            Assert.Equal(circle, wall && new Vector2(wall.transform.position.x, wall.transform.position.z).magnitude < 1);
+        }
     }
 }
