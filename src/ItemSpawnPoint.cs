@@ -19,8 +19,8 @@ public class ItemSpawnPoint : MonoBehaviour
     public UnityEvent OnTelekinesisPickedUp;
 
     /// <summary>
-    /// Does nothing until PuppetManager exists. With IncreaseLevelPerDepth, the parent tile's depth
-    /// replaces BaseLevel. Outside a tile, BaseLevel stays.
+    /// Does nothing until PuppetManager exists. With IncreaseLevelPerDepth, the scenario's item level
+    /// for the parent tile's depth replaces BaseLevel. Outside a tile, BaseLevel stays.
     /// </summary>
     public void SpawnItem(){
         if(PuppetManager.Instance == null)
@@ -32,7 +32,7 @@ public class ItemSpawnPoint : MonoBehaviour
             var tile = GetComponentInParent<Tile>();
             if(tile){
                 ilevel = CalculateDungeonData.CalculateDepth(tile);
-                MapData.Instance.Scenario.MapItemLevel(ilevel, MapData.Instance.MaxDepth);
+                ilevel = MapData.Instance.Scenario.MapItemLevel(ilevel, MapData.Instance.MaxDepth);
             }
         }
         var chest = PuppetManager.Instance.SpawnItemChest(ItemToSpawn.ConcretizeItem(ilevel), transform.position, transform.rotation);

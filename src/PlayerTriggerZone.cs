@@ -23,9 +23,8 @@ public class PlayerTriggerZone : MonoBehaviour {
 
     public void CheckWeight() {
 
-        // Box.size is passed where OverlapBox takes half extents, so the tested box is twice the
-        // collider's size.
-        var HitColliders = Physics.OverlapBox(this.transform.position + this.Box.center, this.Box.size, this.transform.rotation, this.ObjectMask);
+        // OverlapBox takes half extents, so half of Box.size tests the collider's own box.
+        var HitColliders = Physics.OverlapBox(this.transform.position + this.Box.center, this.Box.size / 2, this.transform.rotation, this.ObjectMask);
         foreach(var Col in HitColliders) {
             var Pieces = Col.GetComponent<PlayerController>();
             if(Pieces != null) {

@@ -76,13 +76,13 @@ public class PuppetSpawnPoint : MonoBehaviour
         int level = BaseLevel;
         if (IncreaseLevelPerDepth)
         {
-            // When a DunGen Tile parent exists, the dungeon depth replaces BaseLevel instead of
-            // adding to it. Outside a tile, BaseLevel is used.
+            // When a DunGen Tile parent exists, the scenario's level for the dungeon depth replaces
+            // BaseLevel instead of adding to it. Outside a tile, BaseLevel is used.
             DunGen.Tile tile = GetComponentInParent<DunGen.Tile>();
             if (tile)
             {
                 level = CalculateDungeonData.CalculateDepth(tile);
-                MapData.Instance.Scenario.MapItemLevel(level, MapData.Instance.MaxDepth);
+                level = MapData.Instance.Scenario.MapItemLevel(level, MapData.Instance.MaxDepth);
             }
         }
 

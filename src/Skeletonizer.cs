@@ -65,6 +65,9 @@ public class Skeletonizer : MonoBehaviour
 				// consumed.
 				if (puppet && !puppet.Health.Alive && SpawnFaction.Enemies.Contains(puppet.OwningPlayer))
 				{
+					// Destroy waits for the frame's end; hidden now, its other colliders find no
+					// MarionettePuppet and the body counts once.
+					puppet.gameObject.SetActive(false);
 					Destroy(puppet.gameObject);
 					CurrentBoneLevel++;
 					CheckSpawn();

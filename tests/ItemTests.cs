@@ -151,7 +151,7 @@ public class ItemTests : World
     [Fact]
     public void SpawnPointsPutTheirItemAtTheirDepthInAChestOfItsRarity()
     {
-        Level(true).Scenario = Asset<Scenario>();
+        (Level(true).Scenario = Asset<Scenario>()).MaxItemLevel = 4;
         var potion = Asset<HealingItem>();
         potion.Healing = 30;
         potion.Rarity = ItemRarity.Epic;
@@ -162,7 +162,7 @@ public class ItemTests : World
         var point = Make("Point", tile.transform).AddComponent<ItemSpawnPoint>();
         point.transform.position = Vector3.right;
         point.IncreaseLevelPerDepth = true;
-        point.ItemToSpawn = List((Asset<HealingItem>(), 1), (potion, 3));
+        point.ItemToSpawn = List((Asset<HealingItem>(), 1), (potion, 4));
         int picked = 0, grabbed = 0;
         point.OnPickedUp.AddListener(() => picked++);
         point.OnTelekinesisPickedUp.AddListener(() => grabbed++);
@@ -226,11 +226,14 @@ public class ItemTests : World
         marionette.layer = 6;
         marionette.AddComponent<BoxCollider>();
         marionette.AddComponent<MarionettePuppet>();
+        Make("Limb", corpse.Marionette).AddComponent<BoxCollider>().gameObject.layer = 6;
         corpse.Health.Kill();
         Run(0.1f);
         Assert.False(corpse);
         Assert.Equal(2, Object.FindObjectsOfType<Puppet>().Length);
         Assert.Empty(Object.FindObjectsOfType<ItemChest>());
+        Run(2);
+        Assert.Equal(2, Object.FindObjectsOfType<Puppet>().Length);
     }
 
     [Fact]

@@ -41,11 +41,11 @@ public class LevelTests : World
         Prefab(body);
         deep.Name = "Bonehead";
         var soul = Asset<LeveledSoul>();
-        soul.Souls = new[] { new LeveledSoulItem { Soul = shallow }, new LeveledSoulItem { Soul = deep, RequiredLevel = 3 } };
+        soul.Souls = new[] { new LeveledSoulItem { Soul = shallow }, new LeveledSoulItem { Soul = deep, RequiredLevel = 4 } };
         var puppets = managers.AddComponent<PuppetManager>();
         puppets.ItemChests = new Dictionary<ItemRarity, ItemChest>();
         puppets.ItemChests[ItemRarity.Rare] = Prefab(chest).GetComponent<ItemChest>();
-        scenario = Asset<Scenario>();
+        (scenario = Asset<Scenario>()).MaxItemLevel = 4;
         managers.AddComponent<MapData>().Scenario = scenario;
         var tile = Make("Tile", managers.transform).AddComponent<Tile>();
         tile.Placement.PathDepth = 3;
@@ -90,7 +90,7 @@ public class LevelTests : World
         reva.layer = 9;
         reva.AddComponent<BoxCollider>();
         reva.AddComponent<PlayerController>().enabled = false;
-        reva.transform.position = new Vector3(5, 0, 0);
+        reva.transform.position = new Vector3(2.2f, 0, 0);
         Activate(map);
         Run(0.5f);
         Assert.Equal(0, reached);
