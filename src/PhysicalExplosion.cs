@@ -33,11 +33,11 @@ public class PhysicalExplosion : MonoBehaviour
                 MarionettePuppet marionettePuppet = rb.GetComponentInParent<MarionettePuppet>(); 
 
                 bool ignoreKnockback = false; 
-                if (marionettePuppet && !DamagedPuppets.Contains(marionettePuppet.Puppet))
+                if (marionettePuppet)
                 {  
                     bool friendly = caster.OwningPlayer.Friends.Contains(marionettePuppet.Puppet.OwningPlayer);
                     // && binds tighter: not friendly, or DamageFriends and friendly.
-                    if (!friendly || DamageFriends && friendly)
+                    if ((!friendly || DamageFriends && friendly) && !DamagedPuppets.Contains(marionettePuppet.Puppet))
                     {
                         DamagedPuppets.Add(marionettePuppet.Puppet);
                     } 
@@ -53,7 +53,8 @@ public class PhysicalExplosion : MonoBehaviour
                 }
             }
         }
-        // Damage comes after all forces, one payload per puppet.
+        // Damage comes after all forces, one payload per puppet, and only with DealDamage.
+        if (DealDamage)
         foreach (Puppet puppet in DamagedPuppets)
         {
             puppet.Health.DealDamage(new DamagePayload {Damage = Damage, Source =  caster});  

@@ -302,7 +302,7 @@ public class SkillTests : World
         blast.Force = 5;
         blast.LayerMask = 1 << 9;
         blast.Damage = new Elements(3, 0, 0);
-        blast.KnockbackEnemies = true;
+        blast.KnockbackEnemies = blast.DealDamage = true;
 
         blast.CauseExplosion(caster);
         Assert.Equal(7, foe.Health.CurrentHealth);
@@ -314,5 +314,10 @@ public class SkillTests : World
         blast.CauseExplosion(caster);
         Assert.Equal(4, foe.Health.CurrentHealth);
         Assert.Equal(7, friend.Health.CurrentHealth);
+
+        blast.KnockbackEnemies = blast.DealDamage = false;
+        var pushed = arm.GetComponent<Rigidbody>().velocity;
+        blast.CauseExplosion(caster);
+        Assert.Equal((4f, pushed), (foe.Health.CurrentHealth, arm.GetComponent<Rigidbody>().velocity));
     }
 }
