@@ -120,6 +120,7 @@ public class PuppetCommander : MonoBehaviour
             }
 
             SelectedControllers.Remove(controller);
+            controller.Puppet.Health.OnKilled -= PuppetKilled;
 
             controller.RemoveBehaviour(CommandBehaviour);
             ReorderPuppets();
@@ -229,11 +230,12 @@ public class PuppetCommander : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the move, fetch and attack orders before a new order is added.
+    /// Clears the move, attack-move, fetch and attack orders before a new order is added.
     /// </summary>
     void RemoveOtherCommands(AIController controller)
     {
         controller.RemoveBehaviour(MoveCommand);
+        controller.RemoveBehaviour(AttackMoveCommand);
         controller.RemoveBehaviour(GrabItemCommand);
         controller.RemoveBehaviour(AttackPuppetCommand);
     }

@@ -29,6 +29,6 @@ public class SoundObject : MonoBehaviour
 		source.PlayDelayed( e.delay );
 		gameObject.name = "Sound: " + e.source.name;
 		// Invoke finds the method by name, so renaming Destroy breaks the cleanup.
-		Invoke( "Destroy", e.source.length * source.pitch );
+		Invoke( "Destroy", e.source.length / source.pitch + e.delay );
 	}
 }

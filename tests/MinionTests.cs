@@ -159,7 +159,7 @@ public class MinionTests : World
         Press(InputNames.GatherMinions);
         Assert.Same(minion, commander.SelectedController);
         Press(InputNames.CommandMinions);
-        Assert.Same(commander.AttackMoveCommand, minion.CurrentBehaviour);
+        Assert.Same(commander.MoveCommand, minion.CurrentBehaviour);
         Run(1f);
         Assert.True(minion.transform.position.magnitude < 1);
         Assert.Same(commander.MoveCommand, minion.CurrentBehaviour);

@@ -48,7 +48,7 @@ public class SoundTests : World
         Assert.InRange(source.pitch, 1.8f, 2.2f);
         Assert.InRange(source.volume, 0.4f, 0.6f);
         Assert.Equal((effect.source, 0.3f), Assert.Single(source.Played));
-        Host.Run(source.pitch - 0.05f, 0.01f);
+        Host.Run(1 / source.pitch + 0.25f, 0.01f);
         Assert.True(sound);
         Host.Run(0.1f, 0.01f);
         Assert.False(sound);
