@@ -8,7 +8,7 @@ public class HelperFunctions
 {
     public static int ToUnixTimestamp(DateTime time)
     {
-        return (int)(DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
+        return (int)(time.Subtract(new DateTime(1970, 1, 1))).TotalSeconds;
     }
 
     public static float DistanceBetween(Puppet a, Vector3 Position)
@@ -96,7 +96,7 @@ public class HelperFunctions
         NavMeshPath path = new NavMeshPath();
         NavMesh.CalculatePath(A, B, AreaMask, path);
         
-        while (path.status == NavMeshPathStatus.PathPartial){
+        if (path.status == NavMeshPathStatus.PathPartial){
             yield return new WaitForSeconds(.1f);
         }
 
