@@ -109,6 +109,7 @@ public class CutsceneUserInterface : MonoBehaviour
         {
             if(InputPlayer.GetButtonDown("Cast Spell Slot 1") || InputPlayer.GetButtonDown("Telekinesis Spell"))
             {
+                StopAllCoroutines();
                 StartCoroutine(NextLine());
             }
         }
@@ -221,8 +222,8 @@ public class CutsceneUserInterface : MonoBehaviour
                 // The player may skip while the line is still being spoken.
                 CanClickNext = true;
                 animator.SetBool("IsTalking", true);
-                // A press during this wait has already started the next line, so the talking flag
-                // is cleared here as well.
+                // A press during this wait stops this coroutine, so only an unskipped line clears
+                // its own talking flag here.
                 yield return new WaitForSecondsRealtime(line.Duration);
                 animator.SetBool("IsTalking", false);
             }

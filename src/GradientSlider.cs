@@ -30,8 +30,8 @@ public class GradientSlider : MonoBehaviour
 
     void ValueChanged(float value)
     {
-        // The value is scaled by the range before sampling the gradient: with min 0 and max 100, a
-        // value of 50 samples at 0.5.
-        FillImage.color = Gradient.Evaluate(value / (Slider.maxValue - Slider.minValue));
+        // The value's place in the range samples the gradient: with min 0 and max 100, a value of 50
+        // samples at 0.5.
+        FillImage.color = Gradient.Evaluate((value - Slider.minValue) / (Slider.maxValue - Slider.minValue));
     }
 }

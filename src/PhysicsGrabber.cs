@@ -20,9 +20,9 @@ public class PhysicsGrabber : MonoBehaviour
         CursorEmission.enabled = true;
         PickupableParticleSystem.transform.parent = pickup.transform;
         PickupableParticleSystem.transform.SetParent(pickup.transform, true);
-        // Uses only the x axis of lossyScale; a world scale of 2 gives local scale 0.5 on all
-        // axes.
-        PickupableParticleSystem.transform.localScale = 1f / PickupableParticleSystem.transform.lossyScale.x * Vector3.one;
+        // Uses only the x axis of the pickup's lossyScale; a world scale of 2 gives local scale 0.5
+        // on all axes.
+        PickupableParticleSystem.transform.localScale = 1f / pickup.transform.lossyScale.x * Vector3.one;
         // Pins the grab point at the cursor; FixedUpdate pulls the pickup at this point.
         PickupableParticleSystem.transform.position = transform.position;
         var PickupableEmission = PickupableParticleSystem.emission;

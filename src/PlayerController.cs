@@ -105,7 +105,7 @@ public class PlayerController : MonoBehaviour
     {
         if (CursorInstance)
         {
-            Destroy(CursorInstance);
+            Destroy(CursorInstance.gameObject);
             CursorInstance = null;
         }
     }

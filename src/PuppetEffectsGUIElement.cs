@@ -42,7 +42,7 @@ public class PuppetEffectsGUIElement : MonoBehaviour
             Puppet.OnEffectRemoved -= EffectChanged;
             Puppet.OnDestroyed -= DetachPuppet;
 
-            Puppet = null;
+            this.Puppet = null;
         }
     }
 

@@ -12,6 +12,11 @@ namespace UnityEngine
             return Host.StartCoroutine(this, routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            Host.StopCoroutines(this);
+        }
+
         /// <summary>Calls the parameterless method of that name after time seconds of scaled time.</summary>
         public void Invoke(string methodName, float time)
         {
