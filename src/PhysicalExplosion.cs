@@ -55,9 +55,11 @@ public class PhysicalExplosion : MonoBehaviour
         }
         // Damage comes after all forces, one payload per puppet, and only with DealDamage.
         if (DealDamage)
-        foreach (Puppet puppet in DamagedPuppets)
         {
-            puppet.Health.DealDamage(new DamagePayload {Damage = Damage, Source =  caster});  
+            foreach (Puppet puppet in DamagedPuppets)
+            {
+                puppet.Health.DealDamage(new DamagePayload {Damage = Damage, Source =  caster});  
+            }
         }
     }
 }
