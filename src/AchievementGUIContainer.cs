@@ -30,7 +30,7 @@ public class AchievementGUIContainer : MonoBehaviour
 	void OnEnable()
 	{
 		// The number of pages less one: 20 achievements with 10 per page gives 1, so pages run 0..1.
-		MaxPages = Mathf.CeilToInt( (float)AchievementContainer.Instance.AllAchievements.Length / (float)PerPage ) - 1;
+		MaxPages = Mathf.CeilToInt( (float)AchievementContainer.Instance.AllAchievements.Length / PerPage ) - 1;
 		RebuildAchievements();
 	}
 

@@ -50,7 +50,7 @@ public class PassiveEffectSkill : ISkill
     {
         foreach (var item in puppet.State.ActiveEffects)
         {
-            if ((UnityEngine.Object)item.Effect == (UnityEngine.Object)this.PassiveEffect && (UnityEngine.Object)item.Caster == (UnityEngine.Object)puppet)
+            if (item.Effect == this.PassiveEffect && item.Caster == puppet)
             {
                 PassiveEffect.RemoteFromPuppet(puppet, item);
                 return;

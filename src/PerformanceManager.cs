@@ -57,7 +57,7 @@ public class PerformanceManager : MonoBehaviour
         }
         // Unfilled slots count as 0 until SamplesToTake frames have run, which pulls the early
         // average down.
-        AverageFPS = CombinedSamples / (float)Samples.Length;
+        AverageFPS = CombinedSamples / Samples.Length;
     }
 
     public void ReportPerformance()
