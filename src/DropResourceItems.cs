@@ -87,8 +87,7 @@ public class DropResourceItems : IAIBehaviour
 
 	public override int GetPriority(AIController controller)
 	{
-		var item = GetDropItem(controller); 
-		if (item != null)
+		if (GetDropItem(controller) != null)
 		{
 			return ReturnItemPriority;
 		}

@@ -93,8 +93,6 @@ public class FloatingMarionette : MarionettePuppet
                 if (Mathf.Abs(rayYOffset) > MaxZDistance)
                 {
                     Debug.DrawLine(agent.nextPosition, hitPoint, Color.red, 0.1f);
-                    Vector3 d2 = hitPoint - agent.nextPosition;
-                    d2.Normalize();
                     agent.Warp(hitPoint);
                     Debug.DrawLine(agent.nextPosition, hitPoint, Color.yellow, 0.1f);
                     return;

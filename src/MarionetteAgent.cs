@@ -122,9 +122,8 @@ public class MarionetteAgent : MarionettePuppet
     }
     private bool ShouldOptimize()
     {
-        var p = MainCamera.Instance.Planes;
         // True when the Puppet collider bounds lie fully outside the camera frustum planes.
-        return !GeometryUtility.TestPlanesAABB(p, Puppet.Collider.bounds);
+        return !GeometryUtility.TestPlanesAABB(MainCamera.Instance.Planes, Puppet.Collider.bounds);
     }
 
     private void FixedUpdate()
@@ -188,8 +187,6 @@ public class MarionetteAgent : MarionettePuppet
                 if (Mathf.Abs(rayYOffset) > MaxZDistance)
                 {
                     Debug.DrawLine(agent.nextPosition, hitPoint, Color.red, 0.1f);
-                    Vector3 d2 = hitPoint - agent.nextPosition;
-                    d2.Normalize();
                     agent.Warp(hitPoint);
                     Debug.DrawLine(agent.nextPosition, hitPoint, Color.yellow, 0.1f);
                     return;

@@ -112,9 +112,7 @@ public class PlayerCursor : MonoBehaviour {
     /// </summary>
     public ICursorHoverable SelectedHoverable() {
         RaycastHit hit;
-        var Collisition = PlayerUserInterfaceCursor.Instance.ToRay();
-
-        if(Physics.Raycast(Collisition, out hit, 100f, this.HoverableMask)) {
+        if(Physics.Raycast(PlayerUserInterfaceCursor.Instance.ToRay(), out hit, 100f, this.HoverableMask)) {
             ICursorHoverable Select = hit.collider.GetComponent<ICursorHoverable>();
             if(Select != null) {
                 return Select;
@@ -127,9 +125,7 @@ public class PlayerCursor : MonoBehaviour {
 
     public Puppet SelectedPuppet() {
         RaycastHit hit;
-        var Collisition = PlayerUserInterfaceCursor.Instance.ToRay();
-
-        if(Physics.Raycast(Collisition, out hit, 100f, this.CharacterHitMask)) {
+        if(Physics.Raycast(PlayerUserInterfaceCursor.Instance.ToRay(), out hit, 100f, this.CharacterHitMask)) {
             var PipedBar = hit.collider.GetComponentInParent<MarionettePuppet>();
             if(PipedBar) {
                 return PipedBar.Puppet;
@@ -141,8 +137,7 @@ public class PlayerCursor : MonoBehaviour {
     public ItemChest SelectedItemChest() {
         RaycastHit hit;
         if(Physics.Raycast(PlayerUserInterfaceCursor.Instance.ToRay(), out hit, 100f, this.ItemHitMask)) {
-            var Chest = ItemChest.ToItemChest(hit.collider.gameObject);
-            return Chest;
+            return ItemChest.ToItemChest(hit.collider.gameObject);
         }
         return null;
     }

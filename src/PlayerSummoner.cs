@@ -76,8 +76,7 @@ public class PlayerSummoner : MonoBehaviour
                     SummonedItems.RemoveAt(0);
                 }
 
-                var obj = Instantiate(Summonable, Draw.MiddlePoint(), Quaternion.identity);
-                SummonedItems.Add(obj);
+                SummonedItems.Add(Instantiate(Summonable, Draw.MiddlePoint(), Quaternion.identity));
 
                 StopSummoning();
             }

@@ -195,7 +195,7 @@ public class Puppet : MonoBehaviour, ICursorHoverable
         List<int> Keys = new List<int>(State.SkillCooldowns.Keys);
         foreach (int key in Keys)
         {
-            float cd = State.SkillCooldowns[key] = State.SkillCooldowns[key] - CooldownTickRate;
+            State.SkillCooldowns[key] = State.SkillCooldowns[key] - CooldownTickRate;
         }
 
         if (OnSkillCooldownChanged != null)

@@ -244,7 +244,6 @@ public class PuppetCommander : MonoBehaviour
     {
         comparator = new PuppetTypeComparator();
         SelectedControllers = new List<AIController>();
-        var player = GetComponent<PlayerController>();
         ControllingFaction = GetComponent<Puppet>().OwningPlayer;
     }
 

@@ -23,7 +23,6 @@ public class SavePuppetSoul : MonoBehaviour
 	void Save()
 	{
 		// Takes a fresh snapshot on every change, so the saved data follows the latest inventory.
-		var SavedSoulData = new GamePersistentStateManager.SavedSoulData( Puppet, Handle );
-		GamePersistentStateManager.Instance.SaveSoul( SavedSoulData );
+		GamePersistentStateManager.Instance.SaveSoul( new GamePersistentStateManager.SavedSoulData( Puppet, Handle ) );
 	}
 }

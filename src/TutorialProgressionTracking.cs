@@ -24,7 +24,6 @@ public class TutorialProgressionTracking : MonoBehaviour
 
 	public void ReachedGoal()
 	{
-		var menu = FindObjectOfType<IngameMenu>();
 		GameManager.Instance.LevelWon();
 	}
 }
