@@ -45,14 +45,13 @@ public class ChangePivotWhenOutsideScreen : MonoBehaviour
     private void ChangePivotIfNeeded()
     {
         Vector2 ParentSize = parent.sizeDelta;
-        Vector2 selfPosition = rect.sizeDelta;
-        // mySize holds the position and selfPosition holds the size. The test uses last frame's
-        // position, since the position is set after this call.
-        Vector2 mySize = transform.position;
+        Vector2 selfSize = rect.sizeDelta;
+        // The test uses last frame's position, since the position is set after this call.
+        Vector2 myPosition = transform.position;
 
         float Vertical = 1;
 
-        if (mySize.y - selfPosition.y < 0)
+        if (myPosition.y - selfSize.y < 0)
         {
             Vertical = 0;
         }
@@ -61,11 +60,11 @@ public class ChangePivotWhenOutsideScreen : MonoBehaviour
 
         // Between the two thresholds the pivot keeps its x. With a parent width of 800 and a rect
         // width of 200, x flips to 1 past 600 and back to 0 below 580.
-        if (mySize.x + selfPosition.x > ParentSize.x)
+        if (myPosition.x + selfSize.x > ParentSize.x)
         {
             Horisontal = 1;
         }
-        else if(mySize.x + selfPosition.x + XDist < ParentSize.x)
+        else if(myPosition.x + selfSize.x + XDist < ParentSize.x)
         {
             Horisontal = 0;
         }

@@ -58,9 +58,9 @@ public class CutsceneUserInterface : MonoBehaviour
         LeftCharacterAnimator.SetBool("IsLeft", true);
         RightCharacterAnimator.SetBool("IsLeft", false);
         // Cutscene objects stay hidden until a cutscene begins.
-        foreach(var obj in CutsceneObjects)
+        foreach(var cutsceneObject in CutsceneObjects)
         {
-            obj.SetActive(false);
+            cutsceneObject.SetActive(false);
         }
     }
 
@@ -76,9 +76,9 @@ public class CutsceneUserInterface : MonoBehaviour
         // Reset so the first $Trigger of every cutscene fires 0.
         Trigger = 0;
         Debug.Log("Starting cutscene " + Cutscene.name);
-        foreach (var obj in CutsceneObjects)
+        foreach (var cutsceneObject in CutsceneObjects)
         {
-            obj.SetActive(true);
+            cutsceneObject.SetActive(true);
         }
         ActiveCutscene = Cutscene;
 
@@ -137,9 +137,9 @@ public class CutsceneUserInterface : MonoBehaviour
 
         yield return new WaitForSecondsRealtime(CutsceneEndTime);
 
-        foreach (var obj in CutsceneObjects)
+        foreach (var cutsceneObject in CutsceneObjects)
         {
-            obj.SetActive(false);
+            cutsceneObject.SetActive(false);
         }
         OnCutsceneEnded.Invoke();
     }
@@ -271,28 +271,28 @@ public class CutsceneUserInterface : MonoBehaviour
     IEnumerator SwitchCharacterTo(CutsceneCharacter character)
     {
         //Animate out
-        CutsceneCharacter otherChar;
+        CutsceneCharacter previousCharacter;
         Image charImage;
         Animator charAnimator;
         if (character.Position == CutsceneCharacter.CharacterPosition.Left)
         {
             // The slot is claimed before the animations, so later lines by the same character
             // don't switch again.
-            otherChar = LeftCharacter;
+            previousCharacter = LeftCharacter;
             charImage = LeftFullBody;
             charAnimator = LeftCharacterAnimator;
             LeftCharacter = character;
         }
         else
         {
-            otherChar = RightCharacter;
+            previousCharacter = RightCharacter;
             charImage = RightFullBody;
             charAnimator = RightCharacterAnimator;
             RightCharacter = character;
         }
 
         // Only an occupied side animates out; an empty side goes straight to the in animation.
-        if (otherChar)
+        if (previousCharacter)
         {
             charAnimator.SetBool("IsVisible", false);
 

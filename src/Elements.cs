@@ -42,9 +42,9 @@ public struct Elements
         return new Elements(e.Might / time, e.Magic / time, e.Music / time);
     }
 
-    public static Elements operator *(Elements e, float time)
+    public static Elements operator *(Elements e, float factor)
     {
-        return new Elements(e.Might * time, e.Magic * time, e.Music * time);
+        return new Elements(e.Might * factor, e.Magic * factor, e.Music * factor);
     }
 
     public static Elements operator +(Elements c1, Elements c2)

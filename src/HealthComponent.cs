@@ -18,7 +18,7 @@ public class HealthComponent : MonoBehaviour {
 
     public delegate void DamageDealt(float ResultingDamage, DamagePayload Damage, HealthComponent HealthComponent);
 
-    public delegate void Healed(HealPayload Damage, HealthComponent HealthComponent);
+    public delegate void Healed(HealPayload Heal, HealthComponent HealthComponent);
 
     public delegate void HealthDelegate(HealthComponent HealthComponent);
 

@@ -9,12 +9,12 @@ public class MagicalWall : MonoBehaviour
     public void DestroyWall()
     {
         Rigidbody[] Rigidbodies = GetComponentsInChildren<Rigidbody>();
-        foreach (Rigidbody item in Rigidbodies)
+        foreach (Rigidbody body in Rigidbodies)
         {
-            item.isKinematic = false;
+            body.isKinematic = false;
             // Force is applied from the wall's origin with radius 1, so bodies farther than 1 unit
             // get no push.
-            item.AddExplosionForce(ExplosionRandomness, transform.position, 1);
+            body.AddExplosionForce(ExplosionRandomness, transform.position, 1);
         }
 
         Collider mycollider = GetComponent<Collider>();

@@ -48,11 +48,11 @@ public class PassiveEffectSkill : ISkill
     /// </summary>
     public override void RemovedFromPuppet(Puppet puppet)
     {
-        foreach (var item in puppet.State.ActiveEffects)
+        foreach (var instance in puppet.State.ActiveEffects)
         {
-            if (item.Effect == this.PassiveEffect && item.Caster == puppet)
+            if (instance.Effect == this.PassiveEffect && instance.Caster == puppet)
             {
-                PassiveEffect.RemoteFromPuppet(puppet, item);
+                PassiveEffect.RemoteFromPuppet(puppet, instance);
                 return;
             }
         }

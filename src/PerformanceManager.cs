@@ -51,9 +51,9 @@ public class PerformanceManager : MonoBehaviour
         CurrentSample = (CurrentSample + 1) % Samples.Length;
         Samples[CurrentSample] = CurrentFPS;
         float CombinedSamples = 0;
-        foreach(float frameRates in Samples)
+        foreach(float frameRate in Samples)
         {
-            CombinedSamples += frameRates;
+            CombinedSamples += frameRate;
         }
         // Unfilled slots count as 0 until SamplesToTake frames have run, which pulls the early
         // average down.

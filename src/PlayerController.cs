@@ -161,10 +161,10 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     void ActivateItems()
     {
-        var items = Physics.OverlapSphere(transform.position, ActivationDistance, ActivationLayers);
-        foreach (var item in items)
+        var colliders = Physics.OverlapSphere(transform.position, ActivationDistance, ActivationLayers);
+        foreach (var collider in colliders)
         {
-            var chest = ItemChest.ToItemChest(item.gameObject);
+            var chest = ItemChest.ToItemChest(collider.gameObject);
             if (Puppet.Health.IsDamaged && chest.CanAutoLoot)
             {
                 HealingItem healItem = chest.ContainingItem as HealingItem;

@@ -26,8 +26,8 @@ public class PlayerTriggerZone : MonoBehaviour {
         // OverlapBox takes half extents, so half of Box.size tests the collider's own box.
         var HitColliders = Physics.OverlapBox(this.transform.position + this.Box.center, this.Box.size / 2, this.transform.rotation, this.ObjectMask);
         foreach(var Col in HitColliders) {
-            var Pieces = Col.GetComponent<PlayerController>();
-            if(Pieces != null) {
+            var PlayerController = Col.GetComponent<PlayerController>();
+            if(PlayerController != null) {
                 OnReachedGoalWeight.Invoke();
                 // Cancelling the repeat makes the event one-shot for this component's lifetime.
                 this.CancelInvoke("CheckWeight");

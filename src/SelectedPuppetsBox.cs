@@ -34,10 +34,10 @@ public class SelectedPuppetsBox : MonoBehaviour
     /// </summary>
     private void PuppetsSelected(List<Puppet> puppets)
     {
-        foreach (Puppet formerpuppet in puppets)
+        foreach (Puppet puppet in puppets)
         {
             PuppetIcon Ico = GameObject.Instantiate(PuppetIconPrefab, PuppetContainer);
-            Ico.SetPuppet(formerpuppet);
+            Ico.SetPuppet(puppet);
             PuppetIcons.Add(Ico);
         }
     }

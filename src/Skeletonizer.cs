@@ -25,9 +25,9 @@ public class Skeletonizer : MonoBehaviour
 
 		// Start Spawning
 		ItemDispenser[] dispensers = GetComponentsInChildren<ItemDispenser>();
-		foreach (var item in dispensers)
+		foreach (var dispenser in dispensers)
 		{
-			item.StartSpawning();
+			dispenser.StartSpawning();
 		}
 	}
 
