@@ -34,14 +34,14 @@ public class AchievementContainer : MonoBehaviour
 
 	public int CompletedAchievements()
 	{
-		int x = 0;
+		int count = 0;
 		foreach( var a in AllAchievements )
 		{
 			if( a.Achieved )
 			{
-				x++;
+				count++;
 			}
 		}
-		return x;
+		return count;
 	}
 }

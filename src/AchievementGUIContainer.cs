@@ -70,10 +70,10 @@ public class AchievementGUIContainer : MonoBehaviour
 		}
 	}
 
-	public AchievementGUICard AddAchievement( Achievement a )
+	public AchievementGUICard AddAchievement( Achievement achievement )
 	{
 		AchievementGUICard card;
-		if( a.Achieved )
+		if( achievement.Achieved )
 		{
 			card = Instantiate( AchievedPrefab, transform );
 			Achieved++;
@@ -83,7 +83,7 @@ public class AchievementGUIContainer : MonoBehaviour
 			card = Instantiate( NotAchievedPrefab, transform );
 			NotAchieved++;
 		}
-		card.SetAchievement( a );
+		card.SetAchievement( achievement );
 		// Resets scale, since instantiating under a scaled canvas can change it.
 		card.transform.localScale = Vector3.one;
 		return card;
@@ -96,12 +96,12 @@ public class AchievementGUIContainer : MonoBehaviour
 		NotAchieved = 0;
 		if( achievements != null )
 		{
-			foreach( var a in achievements )
+			foreach( var card in achievements )
 			{
 				// Slots that were never filled stay null and are skipped.
-				if( a )
+				if( card )
 				{
-					Destroy( a.gameObject );
+					Destroy( card.gameObject );
 				}
 			}
 			achievements = null;

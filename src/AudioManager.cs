@@ -23,26 +23,26 @@ public class AudioManager : MonoBehaviour
 
 
 
-	public void Play( SoundEffect e,Vector3 pos )
+	public void Play( SoundEffect effect,Vector3 pos )
 	{
 		// Effects with no clip are skipped here. PlayAttach has no such check.
-		if( e.source != null )
+		if( effect.source != null )
 		{
-			SoundObject obj = Instantiate( soundBase, pos, Quaternion.identity );
+			SoundObject sound = Instantiate( soundBase, pos, Quaternion.identity );
 
-			obj.Play( e );
+			sound.Play( effect );
 
 		}
 
 
 	}
 
-	public void PlayAttach( SoundEffect e,Transform parent )
+	public void PlayAttach( SoundEffect effect,Transform parent )
 	{
 		// Parented to the target, so the sound follows it as it moves.
-		SoundObject obj = Instantiate( soundBase, parent );
+		SoundObject sound = Instantiate( soundBase, parent );
 
-		obj.Play( e );
+		sound.Play( effect );
 	}
 
 

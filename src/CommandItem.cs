@@ -9,14 +9,14 @@ public class CommandItem : IItem
 
     public override void AttachToPuppet(Puppet Puppet)
     {
-        AIController aIController = Puppet.GetComponent<AIController>();
-        if (aIController)
+        AIController controller = Puppet.GetComponent<AIController>();
+        if (controller)
         {
             // The target is set to where the puppet stands before the command is added.
             // Reevaluation then lets the new behaviour take over at once.
-            aIController.state.TargetPosition = Puppet.transform.position;
-            aIController.AddBehaviour(Command);
-            aIController.ReevaluateBehaviour();
+            controller.state.TargetPosition = Puppet.transform.position;
+            controller.AddBehaviour(Command);
+            controller.ReevaluateBehaviour();
         }
     }
 

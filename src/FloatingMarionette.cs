@@ -53,8 +53,8 @@ public class FloatingMarionette : MarionettePuppet
         }
         // Drift is measured from the head. Past TeleportBackDistance the body is snapped back
         // instead of pulled.
-        float d = (Head.transform.position - agent.nextPosition).magnitude;
-        if (d > TeleportBackDistance)
+        float drift = (Head.transform.position - agent.nextPosition).magnitude;
+        if (drift > TeleportBackDistance)
         {
             ResetPuppet();
             return;

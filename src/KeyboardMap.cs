@@ -28,14 +28,14 @@ public class KeyboardMap : IControllerMap
 
         if (map != null)
         {
-            var text = map.elementIdentifierName;
+            var keyName = map.elementIdentifierName;
 
             // Keys listed in SpecialImages show only their own sprite; any other key shows its
             // name over the generic KeyImage.
-            if (SpecialImages.ContainsKey(text))
+            if (SpecialImages.ContainsKey(keyName))
             {
                 keybind.Text.text = string.Empty;
-                keybind.Image.sprite = SpecialImages[text];
+                keybind.Image.sprite = SpecialImages[keyName];
             }
             else
             {

@@ -68,9 +68,9 @@ public class MarionetteAgent : MarionettePuppet
             b.transform.parent = this.transform;
         }
         Joint[] joints = GetComponentsInChildren<Joint>();
-        foreach (var b in joints)
+        foreach (var joint in joints)
         {
-            Destroy(b);
+            Destroy(joint);
         }
         Destroy(this);
     }
@@ -148,8 +148,8 @@ public class MarionetteAgent : MarionettePuppet
             return;
         }
         // Drift is measured from the hip here, not the head.
-        float d = (Hip.transform.position - agent.nextPosition).magnitude;
-        if (d > TeleportBackDistance)
+        float drift = (Hip.transform.position - agent.nextPosition).magnitude;
+        if (drift > TeleportBackDistance)
         {
             ResetPuppet();
             return;
@@ -238,12 +238,12 @@ public class MarionetteAgent : MarionettePuppet
         Vector3 left = LeftFoot.transform.position;
         left.y = agentUp.y;
         Vector3 leftDir = LeftFoot.transform.position - left;
-        var ray = new Ray(left, leftDir.normalized);
+        var leftRay = new Ray(left, leftDir.normalized);
         Vector3 right = RightFoot.transform.position;
         right.y = agentUp.y;
         Vector3 rightDir = RightFoot.transform.position - right;
-        var ray2 = new Ray(right, rightDir.normalized);
-        return Physics.Raycast(ray, leftDir.magnitude, StuckDetectionMask) || Physics.Raycast(ray2, rightDir.magnitude, StuckDetectionMask);
+        var rightRay = new Ray(right, rightDir.normalized);
+        return Physics.Raycast(leftRay, leftDir.magnitude, StuckDetectionMask) || Physics.Raycast(rightRay, rightDir.magnitude, StuckDetectionMask);
     }
     private void ResetPuppet()
     {

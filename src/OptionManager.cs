@@ -56,8 +56,8 @@ public class OptionManager : MonoBehaviour {
     /// <summary>
     /// The true argument also applies expensive changes such as anti-aliasing right away.
     /// </summary>
-    public void SetQuality(int i){
-        QualitySettings.SetQualityLevel(i, true);
+    public void SetQuality(int level){
+        QualitySettings.SetQualityLevel(level, true);
         UpdateSettings();
     }
 
@@ -102,23 +102,23 @@ public class OptionManager : MonoBehaviour {
     }
 
     #region Setters
-    public void SetMusicVolume(float s){
-        currentSettings.MusicVolume = s;
+    public void SetMusicVolume(float volume){
+        currentSettings.MusicVolume = volume;
         UpdateSettings();
     }
 
-    public void SetEffectVolume(float s){
-        currentSettings.EffectsVolume = s;
+    public void SetEffectVolume(float volume){
+        currentSettings.EffectsVolume = volume;
         UpdateSettings();
     }
 
-    public void SetMasterVolume(float s){
-        currentSettings.MasterVolume = s;
+    public void SetMasterVolume(float volume){
+        currentSettings.MasterVolume = volume;
         UpdateSettings();
     }
 
-    public void SetVoiceVolume(float s){
-        currentSettings.VoiceVolume = s;
+    public void SetVoiceVolume(float volume){
+        currentSettings.VoiceVolume = volume;
         UpdateSettings();
     }
 

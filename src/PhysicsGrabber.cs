@@ -40,14 +40,14 @@ public class PhysicsGrabber : MonoBehaviour
     }
 
 
-    public void PickUp(Pickupable obj)
+    public void PickUp(Pickupable pickup)
     {
-        PickedUpObject = obj;
+        PickedUpObject = pickup;
         PickedUpObject.OnDestroyed += PickedUpObjectDestroyed;
 
-        obj.Pickup(); 
+        pickup.Pickup(); 
         
-        StartDragging(obj);
+        StartDragging(pickup);
     }
 
     public void FixedUpdate()
@@ -56,8 +56,8 @@ public class PhysicsGrabber : MonoBehaviour
         {
             Vector3 Offset = transform.position - PickedUpObject.transform.position;
             // Distance is clamped to 0–2, so farther pulls use the curve value at 2.
-            float Mul = SpringCurve.Evaluate(Mathf.Clamp(Offset.magnitude, 0, 2));
-            PickedUpObject.Rigidbody.AddForceAtPosition(Offset.normalized * Spring * Mul, PickupableParticleSystem.transform.position);
+            float SpringFactor = SpringCurve.Evaluate(Mathf.Clamp(Offset.magnitude, 0, 2));
+            PickedUpObject.Rigidbody.AddForceAtPosition(Offset.normalized * Spring * SpringFactor, PickupableParticleSystem.transform.position);
         }
     }
 

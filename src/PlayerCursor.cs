@@ -84,10 +84,10 @@ public class PlayerCursor : MonoBehaviour {
         float CurrentDistance = CloseDistance;
         Puppet Closest = null;
         foreach(var Col in HitColliders) {
-            MarionettePuppet Bar = Col.GetComponentInParent<MarionettePuppet>();
+            MarionettePuppet Marionette = Col.GetComponentInParent<MarionettePuppet>();
             Puppet Pupp = null;
-            if(Bar) {
-                Pupp = Bar.Puppet;
+            if(Marionette) {
+                Pupp = Marionette.Puppet;
             }
 
             if(Pupp && Pupp.Health.Alive == AliveState) {
@@ -113,12 +113,12 @@ public class PlayerCursor : MonoBehaviour {
     public ICursorHoverable SelectedHoverable() {
         RaycastHit hit;
         if(Physics.Raycast(PlayerUserInterfaceCursor.Instance.ToRay(), out hit, 100f, this.HoverableMask)) {
-            ICursorHoverable Select = hit.collider.GetComponent<ICursorHoverable>();
-            if(Select != null) {
-                return Select;
+            ICursorHoverable Hoverable = hit.collider.GetComponent<ICursorHoverable>();
+            if(Hoverable != null) {
+                return Hoverable;
             }
-            Select = hit.collider.GetComponentInParent<ICursorHoverable>();
-            return Select;
+            Hoverable = hit.collider.GetComponentInParent<ICursorHoverable>();
+            return Hoverable;
         }
         return null;
     }
@@ -126,9 +126,9 @@ public class PlayerCursor : MonoBehaviour {
     public Puppet SelectedPuppet() {
         RaycastHit hit;
         if(Physics.Raycast(PlayerUserInterfaceCursor.Instance.ToRay(), out hit, 100f, this.CharacterHitMask)) {
-            var PipedBar = hit.collider.GetComponentInParent<MarionettePuppet>();
-            if(PipedBar) {
-                return PipedBar.Puppet;
+            var Marionette = hit.collider.GetComponentInParent<MarionettePuppet>();
+            if(Marionette) {
+                return Marionette.Puppet;
             }
         }
         return null;
@@ -145,17 +145,17 @@ public class PlayerCursor : MonoBehaviour {
     public Pickupable SelectedPickupable() {
         RaycastHit hit;
         if(Physics.Raycast(PlayerUserInterfaceCursor.Instance.ToRay(), out hit, 100f, this.PickupableHitMask)) {
-            var Thing = hit.collider.GetComponent<Pickupable>();
-            if(!Thing) {
-                Thing = hit.collider.GetComponentInParent<Pickupable>();
+            var Pickup = hit.collider.GetComponent<Pickupable>();
+            if(!Pickup) {
+                Pickup = hit.collider.GetComponentInParent<Pickupable>();
             }
-            return Thing;
+            return Pickup;
         }
         return null;
     }
 
-    public void HoverVisible(bool v) {
+    public void HoverVisible(bool visible) {
         var Emit = this.HoverEffect.emission;
-        Emit.enabled = v;
+        Emit.enabled = visible;
     }
 }

@@ -109,11 +109,11 @@ public class PlayerMarionette : MarionettePuppet
         Vector3 left = LeftFoot.transform.position;
         left.y = agentUp.y;
         Vector3 leftDir = LeftFoot.transform.position - left;
-        var ray = new Ray(left, leftDir.normalized);
+        var leftRay = new Ray(left, leftDir.normalized);
         Vector3 right = RightFoot.transform.position;
         right.y = agentUp.y;
         Vector3 rightDir = RightFoot.transform.position - right;
-        var ray2 = new Ray(right, rightDir.normalized);
-        return Physics.Raycast(ray, leftDir.magnitude, StuckDetectionMask) || Physics.Raycast(ray2, rightDir.magnitude, StuckDetectionMask);
+        var rightRay = new Ray(right, rightDir.normalized);
+        return Physics.Raycast(leftRay, leftDir.magnitude, StuckDetectionMask) || Physics.Raycast(rightRay, rightDir.magnitude, StuckDetectionMask);
     }
 }

@@ -56,9 +56,9 @@ public class SceneLoader : MonoBehaviour
         }
     }
 
-    private void SceneLoaded(Scene arg0, LoadSceneMode arg1)
+    private void SceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        SceneManager.SetActiveScene(arg0); 
+        SceneManager.SetActiveScene(scene); 
     }
 
     public bool AllMainScenesLoaded(){

@@ -19,10 +19,10 @@ public class SoulNamepool : ScriptableObject
 		return ( Rnd( PreName ) + Rnd( FirstName ) + Rnd( LastName ) + " " + Rnd( PostName ) ).Trim();
 	}
 
-	public string Rnd( string[] s )
+	public string Rnd( string[] names )
 	{
 		// The int overload of Random.Range excludes the upper bound, so indices run from 0 to
 		// Length-1.
-		return s[Random.Range( 0, s.Length )];
+		return names[Random.Range( 0, names.Length )];
 	}
 }

@@ -17,18 +17,18 @@ public class SoundObject : MonoBehaviour
 		Destroy( gameObject );
 	}
 
-	internal void Play( AudioManager.SoundEffect e )
+	internal void Play( AudioManager.SoundEffect effect )
 	{
-		source.priority = e.priority;
-		// A variance of 0.1 scales pitch by a random factor between 0.9 and 1.1 before e.pitch is
+		source.priority = effect.priority;
+		// A variance of 0.1 scales pitch by a random factor between 0.9 and 1.1 before effect.pitch is
 		// applied.
-		source.pitch = UnityEngine.Random.Range( 1 - e.pitchVariance, 1 + e.pitchVariance ) * e.pitch;
-		source.volume = UnityEngine.Random.Range( 1 - e.volumeVariance, 1 + e.volumeVariance ) * e.volume;
-		source.clip = e.source;
-		source.outputAudioMixerGroup = e.group;
-		source.PlayDelayed( e.delay );
-		gameObject.name = "Sound: " + e.source.name;
+		source.pitch = UnityEngine.Random.Range( 1 - effect.pitchVariance, 1 + effect.pitchVariance ) * effect.pitch;
+		source.volume = UnityEngine.Random.Range( 1 - effect.volumeVariance, 1 + effect.volumeVariance ) * effect.volume;
+		source.clip = effect.source;
+		source.outputAudioMixerGroup = effect.group;
+		source.PlayDelayed( effect.delay );
+		gameObject.name = "Sound: " + effect.source.name;
 		// Invoke finds the method by name, so renaming Destroy breaks the cleanup.
-		Invoke( "Destroy", e.source.length / source.pitch + e.delay );
+		Invoke( "Destroy", effect.source.length / source.pitch + effect.delay );
 	}
 }
