@@ -2,10 +2,6 @@ using UnityEngine;
 
 public abstract class IProjectile : MonoBehaviour
 {
-    protected IProjectile()
-    {
-    }
-
     /// <summary>
     /// Subclasses create their projectile from the skill payload.
     /// </summary>
