@@ -60,11 +60,11 @@ public class CutsceneTests : World
         ui.CutsceneObjects = new[] { panel };
         ui.CharacterGoOutTime = ui.CharacterGoInTime = ui.CutsceneStartTime = ui.CutsceneEndTime = 0.1f;
         ui.DialogboxHideTime = ui.DialogboxShowTime = 0.1f;
-        var scene = Asset<Cutscene>();
-        scene.GameIsPaused = paused;
-        scene.Dialoge = new List<Cutscene.CutsceneDialogLine>(lines);
+        var cutscene = Asset<Cutscene>();
+        cutscene.GameIsPaused = paused;
+        cutscene.Dialoge = new List<Cutscene.CutsceneDialogLine>(lines);
         var ingame = New<CutsceneIngame>("Ingame");
-        ingame.Cutscene = scene;
+        ingame.Cutscene = cutscene;
         ingame.OnCutsceneTrigger = new[] { new UnityEvent(), null };
         ingame.OnCutsceneTrigger[0].AddListener(() => fired.Add(0));
         Host.EndScene();

@@ -141,11 +141,11 @@ public class DamageTests : World
         var orb = hud.AddComponent<HealthOrb>();
         orb.OrbImage = hud.AddComponent<Image>();
         var bar = hud.AddComponent<Slider>();
-        var slider = hud.AddComponent<HealthSlider>();
-        var flash = slider.FlashImage = Make("Flash", hud.transform).AddComponent<Image>();
+        var healthSlider = hud.AddComponent<HealthSlider>();
+        var flash = healthSlider.FlashImage = Make("Flash", hud.transform).AddComponent<Image>();
         flash.enabled = false;
         orb.AttachToPuppet(puppet);
-        slider.AttachToPuppet(puppet);
+        healthSlider.AttachToPuppet(puppet);
         Assert.Equal((1f, 100f, 100f), (orb.OrbImage.fillAmount, bar.maxValue, bar.value));
         health.SetHealth(40, 160);
         health.DealDamage(Hit(10, 0, 0));

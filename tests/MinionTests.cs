@@ -111,10 +111,10 @@ public class MinionTests : World
         var cursor = Make("Cursor");
         cursor.AddComponent<Rigidbody>();
         cursor.AddComponent<PhysicsGrabber>();
-        var pc = cursor.AddComponent<PlayerCursor>();
-        pc.HitMask = 1;
-        pc.HoverableMask = 2;
-        pc.HoverEffect = Make("Hover", cursor.transform).AddComponent<ParticleSystem>();
+        var playerCursor = cursor.AddComponent<PlayerCursor>();
+        playerCursor.HitMask = 1;
+        playerCursor.HoverableMask = 2;
+        playerCursor.HoverEffect = Make("Hover", cursor.transform).AddComponent<ParticleSystem>();
         var rig = Make("Rig");
         rig.AddComponent<PlayerCameraRig>().Camera = Make("Virtual", rig.transform).AddComponent<Cinemachine.CinemachineVirtualCamera>();
 
