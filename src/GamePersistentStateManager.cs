@@ -195,7 +195,7 @@ public class GamePersistentStateManager : MonoBehaviour
         /// <summary>
         /// Replaces any soul already stored under the same Handle.
         /// </summary>
-        public void SavedSoul(SavedSoulData soulData)
+        public void SaveSoul(SavedSoulData soulData)
         {
             SavedSouls[soulData.Handle] = soulData;
         }
@@ -294,7 +294,7 @@ public class GamePersistentStateManager : MonoBehaviour
 
     public void SaveSoul(SavedSoulData soulData)
     {
-        SavedGame.SavedSoul(soulData);
+        SavedGame.SaveSoul(soulData);
     }
 
     public void SetScenarioUnlocked(Scenario scenario)
